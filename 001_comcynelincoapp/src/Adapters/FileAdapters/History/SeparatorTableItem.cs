@@ -1,0 +1,20 @@
+using System;
+
+namespace com.cynelin.co.app.Adapters.FileAdapters.History
+{
+    /// <summary>
+    /// Day header row. Its UploadDate is the day itself, and the adapter matches it against the
+    /// dates of file rows.
+    /// </summary>
+    public class SeparatorTableItem : TableItem
+    {
+        private readonly DateTime _date;
+
+        public SeparatorTableItem(DateTime date) : base(TableItemType.Separator)
+        {
+            _date = date;
+        }
+
+        public override DateTime UploadDate => _date;
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using com.cynelin.co.app.Resources;
+using Cynelin.Shared.Domain;
+
+namespace com.cynelin.co.app.Helpers
+{
+    public class IconHelper
+    {
+        /// <summary>
+        /// Picks a drawable by file kind, then by how the extension ends; anything that is not a
+        /// document or image gets the text icon.
+        /// </summary>
+        public static int GetIconForFile(FileType itemType, string extension)
+        {
+            switch (itemType)
+            {
+                case FileType.Document:
+                {
+                    // EndsWith is case-sensitive and compares against the enum name, so the
+                    // extension must be cased like that name to match.
+                    if (extension.EndsWith(DocumentFormat.Doc.ToString()))
+                    {
+                        return Resource.Drawable.fileWord;
+                    }
+                    if (extension.EndsWith(DocumentFormat.Pdf.ToString()) || extension.EndsWith(DocumentFormat.Rtf.ToString()))
+                    {
+                        return Resource.Drawable.filePDF;
+                    }
+                    if (extension.EndsWith(DocumentFormat.Odf.ToString()) || extension.EndsWith(DocumentFormat.Odt.ToString()))
+                    {
+                        return Resource.Drawable.fileOpenDoc;
+                    }
+
+                    // Documents whose extension matches none of the checks above get the generic
+                    // file icon.
+                    return Resource.Drawable.fileDefault;
+                }
+                case FileType.Image:
+                    return Resource.Drawable.fileImage;
+            }
+            return Resource.Drawable.fileText;
+        }
+    }
+}

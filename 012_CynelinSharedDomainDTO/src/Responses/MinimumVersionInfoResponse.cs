@@ -1,0 +1,18 @@
+namespace Cynelin.Shared.Domain.DTO.Responses
+{
+    /// <summary>
+    /// Response with information about mobile app version
+    /// </summary>
+    public class MinimumVersionInfoResponse
+    {
+        /// <summary>
+        /// Determines whether user needs to update the app or not
+        /// </summary>
+        public bool NeedsUpdate { get; set; }
+
+        /// <summary>
+        /// Minimum required version
+        /// </summary>
+        public string MinimumRequiredVersion { get; set; }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+
+namespace Cynelin.Shared.Domain.DTO.Responses
+{
+    /// <summary>
+    /// ExperimentVersion and ExperimentTitle are both null when the user is not in an experiment.
+    /// </summary>
+    public class UserPackagesResponse
+    {
+        public IEnumerable<ProductInfo> Products { get; set; }
+
+        /// <summary>
+        /// Version of purchase experiment (if user is in experiment).  
+        /// Null if user is not in experiment.
+        /// Only available if user has been selected as participant for this experiment
+        /// </summary>
+        public int? ExperimentVersion { get; set; }
+
+        /// <summary>
+        /// Description of purchase experiment (if user is in experiment).  
+        /// Null if user is not in experiment.
+        /// Description available on European languages only. 
+        /// Also it available only of user is in experiment
+        /// </summary>
+        public string ExperimentTitle { get; set; }
+    }
+}
