@@ -12,6 +12,7 @@ namespace Cynelin.Shared.Domain.DTO
         /// <summary>
         /// Only uploads have a separate validation failure.
         /// </summary>
-        ValidationError=20
+        ValidationError=20,
+        Unauthorized=30
     }
 }

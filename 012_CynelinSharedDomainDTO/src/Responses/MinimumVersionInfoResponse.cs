@@ -14,5 +14,14 @@ namespace Cynelin.Shared.Domain.DTO.Responses
         /// Minimum required version
         /// </summary>
         public string MinimumRequiredVersion { get; set; }
+
+        /// <summary>
+        /// The server already judged the version it was sent, so the client is compatible unless it
+        /// needs an update.
+        /// </summary>
+        public bool ClientIsCompatible(DeviceType deviceType)
+        {
+            return !NeedsUpdate;
+        }
     }
 }

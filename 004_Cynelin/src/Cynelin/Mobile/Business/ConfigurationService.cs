@@ -43,10 +43,10 @@ namespace Cynelin.Mobile.Business
 
         public async Task<bool> CheckClientVersionRequirements()
         {
-            MinimumVersionInfoResponse minimumVersionInfo =
-                await _configurationApiClient.GetMinimumClientVersionRequirements();
-
             DeviceType deviceType = _deviceFeatureProvider.GetCurrentDeviceType();
+            MinimumVersionInfoResponse minimumVersionInfo =
+                await _configurationApiClient.GetMinimumClientVersion(deviceType, _deviceFeatureProvider.GetApplicationVersion());
+
             return minimumVersionInfo.ClientIsCompatible(deviceType);
         }
 

@@ -98,7 +98,7 @@ namespace Cynelin.Mobile.Business
             try
             {
                 LogItem logItem = new LogItem(error, additionalInfo);
-                _logItemRepository.InsertOrReplaceAsync(logItem).RunSynchronously();
+                _logItemRepository.InsertOrReplaceAsync(logItem).Wait();
             }
             catch
             {

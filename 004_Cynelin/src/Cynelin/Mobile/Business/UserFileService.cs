@@ -520,17 +520,17 @@ namespace Cynelin.Mobile.Business
                     var fileDTO = uploadResponse.UserFile;
                     presenter.InitFileValues(fileDTO.Id, fileDTO.WordsCount, fileDTO.PagesCount, fileDTO.FileSize, fileDTO.CreditsWillBeUsed);
                     break;
-                case FileUploadResponseStatus.Error:
+                case FileUploadResponseStatus.ValidationError:
                     // A missing validation status is treated as a generic error.
-                    switch (uploadResponse.ValidationStatus ?? FileValidationResponseStatus.Error)
+                    switch (uploadResponse.ValidationStatus ?? FileValidationResponseStatus.OtherError)
                     {
-                        case FileValidationResponseStatus.FileTooLarge:
+                        case FileValidationResponseStatus.SizeLimitError:
                             // Gives how many times the file exceeds the allowed length, rounded
                             // up; for example, 25000 against 10000 gives 3.
                             var size = (int)Math.Ceiling((double) uploadResponse.FileLength / uploadResponse.AllowedLength);
                             _toastService.Value.ShowFileContentLimitDialog(size, () => { }, () => { }, () => { });
                             break;
-                        case FileValidationResponseStatus.Error:
+                        case FileValidationResponseStatus.OtherError:
                             _toastService.Value.ShowFileUploadErrorMessage();
                             break;
                     }
@@ -560,10 +560,10 @@ namespace Cynelin.Mobile.Business
                     await _jobService.Value.StartProcessingFiles(fileType, language, mimeType, ignoreTextInQuotes, 
                         callback, pageNumbers, creditsLimit, response, currentUser);                    
                     break;
-                case FileUploadResponseStatus.Error:
-                    switch (response.ValidationStatus ?? FileValidationResponseStatus.Error)
+                case FileUploadResponseStatus.ValidationError:
+                    switch (response.ValidationStatus ?? FileValidationResponseStatus.OtherError)
                     {
-                        case FileValidationResponseStatus.FileTooLarge:
+                        case FileValidationResponseStatus.SizeLimitError:
                             var size = (int) Math.Ceiling((double) response.FileLength / response.AllowedLength);
                             _toastService.Value.ShowFileContentLimitDialog(size, 
                                                async () =>
@@ -582,7 +582,7 @@ namespace Cynelin.Mobile.Business
                                                        currentUserToken, currentUser, language, ignoreTextInQuotes, callback, pageNumbers);
                                                });
                             break;
-                        case FileValidationResponseStatus.Error:
+                        case FileValidationResponseStatus.OtherError:
                             _toastService.Value.ShowFileUploadErrorMessage();
                             callback(null);
                             break;

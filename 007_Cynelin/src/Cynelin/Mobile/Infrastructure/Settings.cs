@@ -45,6 +45,11 @@ namespace Cynelin.Mobile.Infrastructure
 
         public static string GetServerApiUrl(bool isTestEnvironment)
         {
+            // A run on this machine points the app at its own server.
+            string serverApiUrl = System.Environment.GetEnvironmentVariable("SERVER_API_URL");
+            if (!string.IsNullOrEmpty(serverApiUrl))
+                return serverApiUrl;
+
             if (isTestEnvironment)
                 return STG_SERVER_PATH;
             else

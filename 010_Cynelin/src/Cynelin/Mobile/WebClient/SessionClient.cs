@@ -1,4 +1,5 @@
 using Cynelin.Shared.Domain.DTO;
+using Newtonsoft.Json.Linq;
 using Cynelin.Shared.Domain.DTO.Responses;
 using BelneVik.Mobile.WebClient;
 using Cynelin.Shared.Domain;
