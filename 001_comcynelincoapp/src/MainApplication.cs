@@ -18,7 +18,6 @@ using Cynelin.Mobile.WebClient;
 using Debug = System.Diagnostics.Debug;
 using Android.Locations;
 using Cynelin.Mobile.Domain.Data.Interfaces;
-using Cynelin.Mobile.Domain.Enums;
 
 namespace com.cynelin.co.app
 {

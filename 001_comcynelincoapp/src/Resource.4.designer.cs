@@ -5,7 +5,7 @@ namespace com.cynelin.co.app {
 	
 	public partial class Resource {
 		
-		public class String {
+		public partial class String {
 			
 			// aapt resource value: 0x7f120001
 			public const int AcceptedInvitesCount = 2131820545;

@@ -12,6 +12,8 @@ using Cynelin.Mobile.Business;
 using Cynelin.Shared.Domain;
 using System;
 using System.Threading.Tasks;
+using Cynelin.Mobile.Auth;
+using Xamarin.Essentials;
 
 namespace com.cynelin.co.app.Activities
 {
@@ -88,8 +90,54 @@ namespace com.cynelin.co.app.Activities
             LoginWithLinkedIn();
         }
 
-        protected void LoginWithLinkedIn()
+        /// <summary>
+        /// Signs in through LinkedIn's web page, reads the member's profile with the access token,
+        /// registers the account with the backend and authorizes by token, as Google's flow does.
+        /// </summary>
+        protected async void LoginWithLinkedIn()
         {
+            AuthorizationResult loginResult = AuthorizationResult.PermissionDenied;
+
+            try
+            {
+                this.ShowLoadingMessage();
+
+                var authorizeUrl = $"{AuthConfig.LinkedInAuthrizeUrl}?response_type=code&client_id={AuthConfig.LinkedInClientId}" +
+                    $"&redirect_uri={Uri.EscapeDataString(AuthConfig.LinkedInCallbackUrl)}&scope=r_liteprofile%20r_emailaddress";
+                var authResult = await WebAuthenticator.AuthenticateAsync(new Uri(authorizeUrl), new Uri(AuthConfig.LinkedInCallbackUrl));
+
+                string email = null, firstName = null, lastName = null, id = null, photoUrl = null;
+                // The profile requests block, so they run off the UI thread.
+                await Task.Run(() => LinkedInOAuth.RetrieveUserInfo(authResult.AccessToken, (mail, first, last, gender, userId, photo) =>
+                {
+                    email = mail;
+                    firstName = first;
+                    lastName = last;
+                    id = userId;
+                    photoUrl = photo;
+                }));
+
+                var sessionResultCode = await SessionService.RegisterUserUsingSocialProvider(
+                    LoginProvider.LinkedIn,
+                    $"{firstName} {lastName}".Trim(),
+                    email,
+                    photoUrl,
+                    id,
+                    string.Empty);
+
+                if (sessionResultCode == RegistrationResult.Success)
+                    loginResult = await SessionService.AuthorizeUserByToken();
+            }
+            catch (Exception ex)
+            {
+                _logger.Value.LogException(ex, true);
+            }
+            finally
+            {
+                this.HideLoadingMessage();
+            }
+            if (loginResult == AuthorizationResult.Authorized)
+                StartActivity(new Intent(Application.Context, typeof(MainActivity)));
         }
         #endregion
         #region Google Aut

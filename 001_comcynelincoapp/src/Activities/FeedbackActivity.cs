@@ -75,7 +75,7 @@ public class FeedbackActivity : BaseAppCompatActivity
                 _txtFeedbackText.Text,
                 FeedbackType.Feedback);
 
-            ii.Value.ShowToastMessage(GetString(Resource.String.feedback_success_message), false);
+            _toastService.Value.ShowToastMessage(GetString(Resource.String.feedback_success_message), false);
 
             // Only reached after the send completes without throwing, so callers see Ok only for a
             // delivered message.

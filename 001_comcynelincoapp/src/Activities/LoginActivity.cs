@@ -116,10 +116,10 @@ namespace com.cynelin.co.app.Activities
                                 StartActivity(new Intent(Application.Context, typeof(MainActivity)));
                                 break;
                             case AuthorizationResult.IncorrectCredentials:
-                                ii.Value.ShowToastMessage(GetString(Resource.String.login_incorrect_user_credentials), false);
+                                _toastService.Value.ShowToastMessage(GetString(Resource.String.login_incorrect_user_credentials), false);
                                 break;
                             case AuthorizationResult.EmailNotConfirmed:
-                                ii.Value.ShowEmailNotConfirmedMessage();
+                                _toastService.Value.ShowEmailNotConfirmedMessage();
                                 break;
                         }
                     });
@@ -155,7 +155,7 @@ namespace com.cynelin.co.app.Activities
                         if (result)
                         {
                             // The skip is tracked before leaving for the main screen.
-                            ij.TrackUserSkipRegistration();
+                            _analyticsService.TrackUserSkipRegistration();
                             StartActivity(new Intent(Application.Context, typeof(MainActivity)));
                         }
                     });

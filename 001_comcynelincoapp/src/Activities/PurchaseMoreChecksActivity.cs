@@ -7,10 +7,8 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using com.cynelin.co.app.AndroidServices;
-using Microsoft.Extensions.Logging;
 using Plugin.CurrentActivity;
 using Plugin.InAppBilling;
-using Cynelin.Mobile.Services.Abstractions;
 using Cynelin.Shared.Domain;
 using Cynelin.Shared.Domain.DTO;
 using System;
@@ -276,7 +274,7 @@ namespace com.cynelin.co.app.Activities
                 await Xamarin.Essentials.Share.RequestAsync(deepLink, text);
                 // Tracked once RequestAsync returns, whether or not the user actually chose a
                 // share target.
-                Analytics.TrackUserInvitationSent();
+                _analyticsService.TrackUserInvitationSent();
             }
             finally
             {

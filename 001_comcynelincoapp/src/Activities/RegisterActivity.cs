@@ -106,7 +106,7 @@ namespace com.cynelin.co.app.Activities
                             toastService.ShowToastMessage(GetString(Resource.String.errorRegistration3), false);
                             break;
                         case RegistrationResult.NotConfirmed:
-                            AppServices.NotificationService.ShowEmailNotConfirmedMessage();
+                            _toastService.Value.ShowEmailNotConfirmedMessage();
                             GoToLoginActivity();
                             break;
                     }
@@ -163,7 +163,7 @@ namespace com.cynelin.co.app.Activities
                 case PasswordScore.Blank:
                     _layoutPasswordComplexity.Visibility = ViewStates.Invisible;
                     break;
-                case PasswordScore.VeryWeak:
+                case PasswordScore.Weak:
                     _progressPasswordComplexity.ProgressTintList = Android.Content.Res.ColorStateList.ValueOf(Color.Rgb(218, 90, 90));
                     _layoutPasswordComplexity.Visibility = ViewStates.Visible;
                     _tvPasswordComplexity.Text = GetString(Resource.String.password_strength_4);
@@ -171,12 +171,12 @@ namespace com.cynelin.co.app.Activities
                     if ((int)Build.VERSION.SdkInt >= 24)
                         _tvPasswordComplexity.Text += " 🤔";
                     break;
-                case PasswordScore.Weak:
+                case PasswordScore.Medium:
                     _progressPasswordComplexity.ProgressTintList = Android.Content.Res.ColorStateList.ValueOf(Color.Rgb(255, 192, 0));
                     _layoutPasswordComplexity.Visibility = ViewStates.Visible;
                     _tvPasswordComplexity.Text = GetString(Resource.String.password_strength_3);
                     break;
-                case PasswordScore.Moderate:
+                case PasswordScore.Strong:
                     _progressPasswordComplexity.ProgressTintList = Android.Content.Res.ColorStateList.ValueOf(Color.ParseColor("#17BA64"));
                     _layoutPasswordComplexity.Visibility = ViewStates.Visible;
                     _tvPasswordComplexity.Text = GetString(Resource.String.password_strength_2);

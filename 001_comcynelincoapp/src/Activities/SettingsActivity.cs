@@ -17,7 +17,6 @@ using System.Linq;
 using Android.Content;
 using System.Threading.Tasks;
 using BelneVik.Mobile.Infrastructure;
-using Localization = Cynelin.Mobile.Business.Localization;
 using Cynelin.Mobile.Business.Interfaces.PlatformSpecific;
 using com.cynelin.co.app.Helpers.Validation;
 
@@ -153,7 +152,7 @@ namespace com.cynelin.co.app.Activities
                         this.ShowLoadingMessage();
                         await SaveUserSettings();
 
-                        AppServices.NotificationService.ShowToastMessage(GetString(Resource.String.notify_settings_save_success), false);
+                        _toastService.Value.ShowToastMessage(GetString(Resource.String.notify_settings_save_success), false);
                     }
                     finally
                     {
@@ -162,7 +161,7 @@ namespace com.cynelin.co.app.Activities
                 }
                 else
                 {
-                    AppServices.NotificationService.ShowToastMessage(GetString(Resource.String.notify_settings_save_failed), false);
+                    _toastService.Value.ShowToastMessage(GetString(Resource.String.notify_settings_save_failed), false);
                 }
             }
             // Reached only after the awaited save, so the screen stays open until the save
@@ -188,14 +187,14 @@ namespace com.cynelin.co.app.Activities
 
         private void DeleteAccount()
         {
-            AppServices.NotificationService.ShowDeleteAccountConfirmation(async () =>
+            _toastService.Value.ShowDeleteAccountConfirmation(async () =>
             {
                 this.ShowLoadingMessage();
 
                 // The loading message is hidden only after the deactivate call returns; if that
                 // call throws, it stays on screen.
                 await _userService.DeactivateUser();
-                AppServices.Analytics.TrackUserAccountDeleted();
+                _analyticsService.TrackUserAccountDeleted();
 
                 this.HideLoadingMessage();
 

@@ -9,18 +9,13 @@ using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Util;
 using Android.Views;
-using Business.Infrastructure;
 using Cynelin.Mobile.Infrastructure;
 using Cynelin.Mobile.Business.Interfaces;
 using Cynelin.Mobile.Domain;
-using Cynelin.Mobile.Infrastructure.Settings;
 using Cynelin.Mobile.Services;
 using Cynelin.Shared.Domain.DTO;
-using static Android.Provider.Settings;
-using static Android.Text.Style.TtsSpan;
 using com.cynelin.co.app.AndroidServices;
 using com.cynelin.co.app.AndroidServices.Subscription;
-using com.cynelin.co.app.AnalyticsServices;
 using AndroidX.Core.SplashScreen;
 
 namespace com.cynelin.co.app.Activities
@@ -177,7 +172,7 @@ namespace com.cynelin.co.app.Activities
         protected override void OnStart()
         {
             base.OnStart();
-            AnalyticsHelper.TrackAppOpen();
+            _analyticsService.TrackAppOpen();
         }
 
         /// <summary>

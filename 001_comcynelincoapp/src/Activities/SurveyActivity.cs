@@ -370,7 +370,7 @@ namespace com.cynelin.co.app.Activities
                         // The toast is shown after Finish, so it uses the dialog service rather
                         // than this activity's views.
                         Finish();
-                        _dialogService.Value.ShowToastMessage(message.Replace("{credits_count}", creditsCount.ToString()), false);
+                        _toastService.Value.ShowToastMessage(message.Replace("{credits_count}", creditsCount.ToString()), false);
                         break;
                     // When the answers were already recorded, the screen closes without a message;
                     // any other status leaves it open.

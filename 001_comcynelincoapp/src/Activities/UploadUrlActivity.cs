@@ -10,7 +10,6 @@ using Android.Widget;
 using com.cynelin.co.app.AndroidServices;
 using com.cynelin.co.app.Helpers.Validation;
 using BelneVik.Mobile.Infrastructure;
-using Cynelin.Mobile.Business.BusinessRules;
 using Cynelin.Mobile.Business.Interfaces;
 using Cynelin.Mobile.Business.Interfaces.PlatformSpecific;
 using Cynelin.Mobile.Domain;

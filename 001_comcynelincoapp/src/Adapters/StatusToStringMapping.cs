@@ -1,4 +1,3 @@
-using com.cynelin.co.app.Resources;
 using Cynelin.Shared.Domain;
 using System.Collections.Generic;
 

@@ -9,7 +9,6 @@ using Cynelin.Mobile.Business.Interfaces.PlatformSpecific;
 using BelneVik.Mobile.Business.Interfaces.PlatformSpecific;
 using BelneVik.Mobile.Infrastructure;
 using Plugin.CurrentActivity;
-using FFImageLoading;
 
 namespace com.cynelin.co.app.AndroidServices
 {

@@ -1,5 +1,4 @@
 using System;
-using com.cynelin.co.app.Resources;
 using Cynelin.Shared.Domain;
 
 namespace com.cynelin.co.app.Helpers

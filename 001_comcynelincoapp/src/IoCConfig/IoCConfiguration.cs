@@ -40,8 +40,7 @@ namespace com.cynelin.co.app.IoCConfig
             container.RegisterSingleton<IToastService, ToastService>();
             container.Register<IDownloadService, DownloadService>();
             container.Register<IImageProcessor, AndroidImageProcessor>();
-            container.Register<IDataCacheService, AndroidDataCacheService>();
-            container.RegisterSingleton<IAnalyticsService, AnalyticsService>();
+            container.RegisterSingleton<IAnalyticsService, EmptyAnalyticsService>();
             container.RegisterSingleton<IStatusBarNotificationService, AndroidStatusBarNotificationService>();
             container.RegisterSingleton<IJobStatusChecker, AndroidJobStatusChecker>();
             container.RegisterSingleton<IUIThreadInvoker, UIThreadInvoker>();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace com.cynelin.co.app.Adapters.FileAdapters.History
 {
@@ -16,5 +17,10 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
         }
 
         public override DateTime UploadDate => _date;
+
+        /// <summary>
+        /// The day as text, in the current culture's long date form.
+        /// </summary>
+        public string DateString => _date.ToString("D", CultureInfo.CurrentCulture);
     }
 }

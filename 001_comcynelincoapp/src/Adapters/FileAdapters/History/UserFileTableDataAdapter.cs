@@ -15,7 +15,6 @@ using IFilterable = Android.Widget.IFilterable;
 using Filter = Android.Widget.Filter;
 
 using Android.App;
-using com.cynelin.co.app.Resources;
 using Cynelin.Mobile.Business;
 
 namespace com.cynelin.co.app.Adapters.FileAdapters.History

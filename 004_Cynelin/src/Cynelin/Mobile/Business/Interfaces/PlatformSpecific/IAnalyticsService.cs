@@ -24,6 +24,12 @@ namespace Cynelin.Mobile.Business.Interfaces.PlatformSpecific
 
         void TrackUserAccountDeleted();
 
+        void TrackResultsShared();
+
+        void TrackResultsDownload();
+
+        void TrackFileDownload(string downloadType);
+
         void TrackSurveyAnswer(SurveyType surveyType, IList<SurveyAnswerItem> answers);
 
         void TrackUserInvitationSent();
