@@ -1,7 +1,6 @@
 #pragma warning disable 1591
 
 namespace com.cynelin.co.app {
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.0.99")]
 	public partial class Resource {
 
 		public partial class Style {

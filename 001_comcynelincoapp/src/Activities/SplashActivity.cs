@@ -10,6 +10,7 @@ using Android.Graphics.Drawables;
 using Android.Util;
 using Android.Views;
 using Cynelin.Mobile.Infrastructure;
+using BelneVik.Mobile.Infrastructure;
 using Cynelin.Mobile.Business.Interfaces;
 using Cynelin.Mobile.Domain;
 using Cynelin.Mobile.Services;

@@ -10,7 +10,7 @@ namespace com.cynelin.co.app.Adapters
         /// Reads a property named "Value" by reflection, so it unwraps a JavaObject&lt;T&gt; of any
         /// T. Returns null when there is no such property or the value is not a T.
         /// </summary>
-        public static T Cast<T>(Java.Lang.Object obj) where T : class
+        public static T Cast<T>(this Java.Lang.Object obj) where T : class
         {
             var propInfo = obj.GetType().GetProperty("Value");
             return propInfo == null ? null : propInfo.GetValue(obj, null) as T;

@@ -42,7 +42,7 @@ namespace Cynelin.Mobile.Business.Interfaces
 
         Task<UserInvitationsInfo> GetUserInvitationsInfo();
 
-        Task<bool> SendFeedback(string name, string email, string subject, string text, FeedbackType feedbackType, Guid? complainFileId);
+        Task<bool> SendFeedback(string name, string email, string subject, string text, FeedbackType feedbackType, Guid? complainFileId = null);
 
         Task<string> UploadNewAvatar(string fileName, byte[] bytes);
 
