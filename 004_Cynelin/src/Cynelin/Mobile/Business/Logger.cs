@@ -98,7 +98,8 @@ namespace Cynelin.Mobile.Business
             try
             {
                 LogItem logItem = new LogItem(error, additionalInfo);
-                _logItemRepository.InsertOrReplaceAsync(logItem).Wait();
+                // Run off the calling thread: waiting on the UI thread for a continuation that needs it would never end.
+                Task.Run(() => _logItemRepository.InsertOrReplaceAsync(logItem)).Wait();
             }
             catch
             {

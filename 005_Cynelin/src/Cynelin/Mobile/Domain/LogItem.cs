@@ -12,8 +12,13 @@ namespace Cynelin.Mobile.Domain
         {
         }
 
+        /// <summary>
+        /// Logger saves with InsertOrReplace, which writes the key as it is, so each new item gets its
+        /// own key from the clock instead of 0.
+        /// </summary>
         public LogItem(string message, string additionalInfo)
         {
+            Id = DateTime.UtcNow.Ticks;
             Message = message;
             AdditionalInfo = additionalInfo;
         }
