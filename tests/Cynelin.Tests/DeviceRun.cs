@@ -1,0 +1,69 @@
+// Test helper: runs the console device (stubs/Device) as a subprocess, fed device commands, against one server
+// stand-in that the test process hosts for all tests, so tests can also read what the server holds.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Cynelin.Server;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Cynelin.Tests
+{
+    public static class DeviceRun
+    {
+        private static readonly Lazy<WebApplication> _server = new Lazy<WebApplication>(() => ServerHost.Start("http://127.0.0.1:0"));
+
+        public static string ServerUrl => _server.Value.Urls.First();
+
+        public static ServerState Server => ServerHost.StateOf(_server.Value);
+
+        public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "cynelin-test-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>
+        /// Starts the device on the data folder, sends the commands and quit, and returns what it printed.
+        /// </summary>
+        public static string Run(string dataFolder, params string[] commands)
+        {
+            var device = Path.Combine(AppContext.BaseDirectory, "Device.dll");
+            var start = new ProcessStartInfo("dotnet", $"\"{device}\" --data \"{dataFolder}\" --server {ServerUrl}")
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false
+            };
+            using (var process = Process.Start(start))
+            {
+                process.ErrorDataReceived += (sender, args) => { };
+                process.BeginErrorReadLine();
+                foreach (var command in commands.Append("quit"))
+                {
+                    process.StandardInput.WriteLine(command);
+                }
+
+                process.StandardInput.Close();
+                var output = process.StandardOutput.ReadToEndAsync();
+                if (!process.WaitForExit(240000))
+                {
+                    process.Kill(true);
+                }
+
+                return output.Result;
+            }
+        }
+
+        /// <summary>
+        /// The lines the device printed after the given command.
+        /// </summary>
+        public static string After(this string output, string command)
+        {
+            var start = output.IndexOf("> " + command + "\n", StringComparison.Ordinal);
+            Assert.True(start >= 0, $"the device did not run '{command}':\n{output}");
+            var end = output.IndexOf("\n> ", start + 2, StringComparison.Ordinal);
+            return end < 0 ? output.Substring(start) : output.Substring(start, end - start);
+        }
+    }
+}
