@@ -22,8 +22,11 @@ namespace Cynelin.Tests
 
         public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "cynelin-test-" + Guid.NewGuid().ToString("N"));
 
+        public const string ConsoleMarker = "\n== console ==\n";
+
         /// <summary>
-        /// Starts the device on the data folder, sends the commands and quit, and returns what it printed.
+        /// Starts the device on the data folder, sends the commands and quit, and returns what it printed, then
+        /// after ConsoleMarker what the app wrote to its console.
         /// </summary>
         public static string Run(string dataFolder, params string[] commands)
         {
@@ -37,7 +40,8 @@ namespace Cynelin.Tests
             };
             using (var process = Process.Start(start))
             {
-                process.ErrorDataReceived += (sender, args) => { };
+                var console = new System.Text.StringBuilder();
+                process.ErrorDataReceived += (sender, args) => { lock (console) console.AppendLine(args.Data); };
                 process.BeginErrorReadLine();
                 foreach (var command in commands.Append("quit"))
                 {
@@ -51,19 +55,26 @@ namespace Cynelin.Tests
                     process.Kill(true);
                 }
 
-                return output.Result;
+                process.WaitForExit();
+                lock (console) return output.Result + ConsoleMarker + console;
             }
         }
 
         /// <summary>
-        /// The lines the device printed after the given command.
+        /// The lines the device printed after the given command (its n-th run, counting from 1).
         /// </summary>
-        public static string After(this string output, string command)
+        public static string After(this string output, string command, int occurrence = 1)
         {
-            var start = output.IndexOf("> " + command + "\n", StringComparison.Ordinal);
+            var start = -1;
+            for (int i = 0; i < occurrence; i++)
+            {
+                start = output.IndexOf("> " + command + "\n", start + 1, StringComparison.Ordinal);
+            }
+
             Assert.True(start >= 0, $"the device did not run '{command}':\n{output}");
             var end = output.IndexOf("\n> ", start + 2, StringComparison.Ordinal);
-            return end < 0 ? output.Substring(start) : output.Substring(start, end - start);
+            if (end < 0) end = output.IndexOf(ConsoleMarker, StringComparison.Ordinal);
+            return output.Substring(start, end - start);
         }
     }
 }

@@ -243,6 +243,11 @@ namespace Cynelin.Mobile.Business
             UserRegistrationResponse registrationResponse = await _sessionClient.RegisterEmptyAccount(currentUser.Id, GetUniqueDeviceId(), GetDeviceType(), deviceLocale, applicationVersion, userPlatformId);
             if (registrationResponse.Result == RegistrationResult.OperationCompleted)
             {
+                // As in the other sign-ins, the old row goes first: the id changes, and
+                // InsertOrReplace would leave a second device-owner row behind.
+                if (currentUser.Id != Guid.Empty)
+                    _userRepository.Delete(currentUser);
+
                 currentUser.Id = registrationResponse.Id;
                 currentUser.Token = registrationResponse.Token;
                 currentUser.IsMe = true;
