@@ -1,0 +1,113 @@
+// Rules the checking and store jobs rest on, tested on the app booted in the test process on the same device
+// engine (one boot per process), so a test can act on the server and the store between the app's steps.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AndroidHost;
+using BelneVik.Mobile.Infrastructure;
+using Cynelin.Mobile.Business.Interfaces;
+using Cynelin.Mobile.Domain;
+using Cynelin.Mobile.Domain.Data.Interfaces;
+using Cynelin.Shared.Domain;
+using Plugin.InAppBilling;
+using Xunit;
+
+namespace Cynelin.Tests
+{
+    public sealed class InProcessApp
+    {
+        public InProcessApp()
+        {
+            Environment.SetEnvironmentVariable("SERVER_API_URL", DeviceRun.ServerUrl);
+            Data = DeviceRun.NewDataFolder();
+            Device = Device.Boot(typeof(com.cynelin.co.app.MainApplication).Assembly, Data);
+            Device.Run("click btnOnboardingSkipLogin");
+        }
+
+        public Device Device { get; }
+
+        public string Data { get; }
+
+        public void Check(string name, string text)
+        {
+            var path = Path.Combine(Data, name);
+            File.WriteAllText(path, text);
+            Device.Run("file " + path);
+            Device.Run("click btnMainAnalyzeFile");
+            Device.Run("click UploadTextFile_XBtnUpload");
+        }
+    }
+
+    public class InProcessAppTests : IClassFixture<InProcessApp>
+    {
+        private readonly InProcessApp _app;
+
+        public InProcessAppTests(InProcessApp app)
+        {
+            _app = app;
+        }
+
+        [Fact]
+        public void CheckFileStatuses_ReportsFilesAddedChangedAndDeletedOnTheServer()
+        {
+            var names = Enumerable.Range(0, 3).Select(i => $"status-{i}-{Guid.NewGuid():N}.txt").ToList();
+            foreach (var name in names)
+            {
+                _app.Check(name, $"Status check {Guid.NewGuid():N} of a short text about rivers and stones.");
+            }
+
+            _app.Device.Run("wait 4000");
+            // Another screen on top stops the app's own polling, so only this test's call sees the changes.
+            _app.Device.Run("menu menu_main_faq");
+            var server = DeviceRun.Server;
+            Guid changedId, deletedId, addedId;
+            lock (server.Gate)
+            {
+                var files = names.Select(n => server.Files.Single(f => f.Name == n)).ToList();
+                files[0].Status = FileStatus.Error;
+                changedId = files[0].Id;
+                server.Files.Remove(files[1]);
+                deletedId = files[1].Id;
+                addedId = files[2].Id;
+            }
+
+            var repository = GlobalContext.Container.Resolve<IUserFileRepository>();
+            repository.Delete(repository.GetById(addedId));
+            var added = new List<UserFile>();
+            var changed = new List<UserFile>();
+            var deleted = new List<UserFile>();
+
+            GlobalContext.Container.Resolve<IUserFileService>().CheckFileStatuses(added.Add, changed.Add, deleted.Add).Wait();
+            _app.Device.Run("wait 300");
+            _app.Device.Run("back");
+
+            Assert.Equal(new[] { addedId }, added.Select(f => f.Id));
+            Assert.Equal(FileStatus.Error, changed.Single(f => f.Id == changedId).Status);
+            Assert.Equal(new[] { deletedId }, deleted.Select(f => f.Id));
+            Assert.Null(repository.GetById(deletedId));
+            Assert.Equal(FileStatus.Error, repository.GetById(changedId).Status);
+        }
+
+        [Fact]
+        public void BillingReconciliation_CreditsAPurchaseTheStoreGranted()
+        {
+            int ChecksLeft(string screen) => int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "Checks left: (\\d+)").Groups[1].Value);
+            var before = ChecksLeft(_app.Device.Show());
+
+            InAppBillingImplementation.GrantPurchaseForTest("credits_10");
+            _app.Device.Run("click btnMainBuyCredits");
+            _app.Device.Run("click btnBuyCredits");
+            var bought = _app.Device.Run("click btnDownloadReport 0");
+            _app.Device.Run("back");
+
+            Assert.Contains("store: credits_10 bought", bought);
+            Assert.Equal(before + 10, ChecksLeft(_app.Device.Show()));
+            var server = DeviceRun.Server;
+            lock (server.Gate)
+            {
+                Assert.Contains(server.Accounts, a => a.Grants.Any(g => g.Package.ProductId == "credits_10"));
+            }
+        }
+    }
+}
