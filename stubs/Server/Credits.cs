@@ -33,7 +33,7 @@ namespace Cynelin.Server
         public const int FreeCredits = 10;
         public const int WordsPerCredit = 100;
         /// <summary>Credits per rewarded survey answer (GetRewardAnswerCreditsSize).</summary>
-        public const int SurveyAnswerReward = 2;
+        public const int SurveyAnswerReward = 3;
         /// <summary>Credits an accepted invitation would give (GetUserInvitationsInfo.RewardSize).</summary>
         public const int InvitationReward = 5;
 
