@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using AndroidHost;
 using BelneVik.Mobile.Infrastructure;
 using Cynelin.Mobile.Business.Interfaces;
@@ -49,7 +50,7 @@ namespace Cynelin.Tests
         }
 
         [Fact]
-        public void CheckFileStatuses_ReportsFilesAddedChangedAndDeletedOnTheServer()
+        public async Task CheckFileStatuses_ReportsFilesAddedChangedAndDeletedOnTheServer()
         {
             var names = Enumerable.Range(0, 3).Select(i => $"status-{i}-{Guid.NewGuid():N}.txt").ToList();
             foreach (var name in names)
@@ -78,7 +79,7 @@ namespace Cynelin.Tests
             var changed = new List<UserFile>();
             var deleted = new List<UserFile>();
 
-            GlobalContext.Container.Resolve<IUserFileService>().CheckFileStatuses(added.Add, changed.Add, deleted.Add).Wait();
+            await GlobalContext.Container.Resolve<IUserFileService>().CheckFileStatuses(added.Add, changed.Add, deleted.Add);
             _app.Device.Run("wait 300");
             _app.Device.Run("back");
 
