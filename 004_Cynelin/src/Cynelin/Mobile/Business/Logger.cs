@@ -98,8 +98,9 @@ namespace Cynelin.Mobile.Business
             try
             {
                 LogItem logItem = new LogItem(error, additionalInfo);
-                // Run off the calling thread: waiting on the UI thread for a continuation that needs it would never end.
-                Task.Run(() => _logItemRepository.InsertOrReplaceAsync(logItem)).Wait();
+                // The repository's synchronous save waits on the database call itself; waiting on the UI thread for
+                // InsertOrReplaceAsync, whose continuation needs that thread, would never end.
+                _logItemRepository.InsertOrReplace(logItem);
             }
             catch
             {
