@@ -367,6 +367,8 @@ namespace Android.Widget
     {
         private ISpinnerAdapter _adapter;
         private int _reported = NoId;
+        private View _shown;
+        private int _shownPosition = NoId;
 
         public Spinner(Context context) : base(context) { }
         public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -380,6 +382,7 @@ namespace Android.Widget
             set
             {
                 _adapter = value;
+                _shownPosition = NoId;
                 SelectedItemPosition = value != null && value.Count > 0 ? 0 : NoId;
                 Post(ReportSelection);
             }
@@ -387,7 +390,16 @@ namespace Android.Widget
 
         public int SelectedItemPosition { get; private set; } = NoId;
         public Java.Lang.Object SelectedItem => SelectedItemPosition >= 0 ? _adapter.GetItem(SelectedItemPosition) : null;
-        public View SelectedView => SelectedItemPosition >= 0 ? _adapter.GetView(SelectedItemPosition, null, this) : null;
+        /// <summary>The row the closed spinner shows: the same view until the selection changes.</summary>
+        public View SelectedView
+        {
+            get
+            {
+                if (SelectedItemPosition < 0) return null;
+                if (_shownPosition != SelectedItemPosition) (_shown, _shownPosition) = (_adapter.GetView(SelectedItemPosition, null, this), SelectedItemPosition);
+                return _shown;
+            }
+        }
 
         public void SetSelection(int position) => SetSelection(position, false);
 

@@ -75,14 +75,14 @@ namespace Cynelin.Tests
             var output = DeviceRun.Run(DeviceRun.NewDataFolder(), Register(NewEmail()).Concat(new[]
             {
                 "menu menu_main_survey", "pick surveyListSatisfied 3", "show", "pick surveyListWillPurchase 4", "show",
-                "click surveyBtnSubmit", "show"
+                "type surveyTxtWhatYouAdd " + new string('a', 100), "click surveyBtnSubmit", "show"
             }).ToArray());
 
             Assert.Contains("menu: surveyMenuCredits \"+3 credits\"", output.After("show"));
             Assert.Contains("menu: surveyMenuCredits \"+6 credits\"", output.After("show", 2));
-            Assert.Contains("toast: Thank you! You earned 6 credits", output.After("click surveyBtnSubmit"));
+            Assert.Contains("toast: Thank you! You earned 9 credits", output.After("click surveyBtnSubmit"));
             var main = output.After("show", 3);
-            Assert.Contains("\"Checks left: 16\"", main);
+            Assert.Contains("\"Checks left: 19\"", main);
             Assert.Contains("menu: menu_main_survey \"Survey\" hidden", main);
         }
 
@@ -132,13 +132,15 @@ namespace Cynelin.Tests
             File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
             var output = DeviceRun.Run(data, Register(email).Concat(new[]
             {
-                "menu menu_main_profile", "type edProfileName Susan Park", "pick spProfileTitleKind 3",
+                "menu menu_main_profile", "type edProfileName Susan Park", "click btnProfileSave", "show", "pick spProfileTitleKind 3",
                 "type edProfileInstitution City College", "click btnProfileSave", "file " + photo, "click btnProfileChangePhoto",
                 "click btnProfileLogout"
             }).ToArray());
             var restart = DeviceRun.Run(data);
 
-            Assert.Contains("toast: Profile updated", output.After("click btnProfileSave"));
+            Assert.Contains("[0] Not selected error=\"* required\"", output.After("show"));
+            Assert.DoesNotContain("toast:", output.After("click btnProfileSave"));
+            Assert.Contains("toast: Profile updated", output.After("click btnProfileSave", 2));
             Assert.Contains("toast: Profile updated", output.After("click btnProfileChangePhoto"));
             Assert.Contains("activity: LoginActivity", output.After("click btnProfileLogout"));
             Assert.DoesNotContain("activity: MainActivity", restart);

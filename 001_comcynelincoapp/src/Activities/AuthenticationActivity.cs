@@ -153,13 +153,12 @@ namespace com.cynelin.co.app.Activities
 
             try
             {
-                // PhotoUrl may be null, in which case null is sent. Only the URL path is passed,
-                // not the full URL.
+                // PhotoUrl may be null, in which case null is sent.
                 var sessionReultCode = await SessionService.RegisterUserUsingSocialProvider(
                     LoginProvider.Google,
                     acct.DisplayName,
                     acct.Email,
-                    acct.PhotoUrl?.Path,
+                    acct.PhotoUrl?.ToString(),
                     acct.Id,
                     string.Empty);
 

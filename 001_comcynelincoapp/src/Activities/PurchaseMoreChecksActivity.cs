@@ -110,13 +110,13 @@ namespace com.cynelin.co.app.Activities
             var checksLeft = await _userService.GetUserBillingInfo();
             _txtProfilePackageCreditsLeft.Text = checksLeft.ToString();
 
-            // Five or fewer remaining credits switch the count to red. The color is never reset,
-            // so a later rise above five keeps it red.
+            // Five or fewer remaining credits switch the count to red.
             if (checksLeft <= 5)
             {
                 Android.Graphics.Color color = new Android.Graphics.Color(Resources.GetColor(Resource.Color.lightRed));
                 _txtProfilePackageCreditsLeft.SetTextColor(color);
             }
+            else _txtProfilePackageCreditsLeft.SetTextColor(Android.Graphics.Color.Black);
         }
 
         private async Task InitInvitations()

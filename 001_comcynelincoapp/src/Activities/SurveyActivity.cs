@@ -345,15 +345,15 @@ namespace com.cynelin.co.app.Activities
                         { Question = "SURVEY_HOWLIKELYYOUPURCHASE", Answer = _selectedWillPurchaseValue, Reward = true });
                 }
 
-                // Any non-empty story is sent, but it is marked for reward only above 100
-                // characters, so exactly 100 counts in the credit display but not here.
+                // Any non-empty story is sent; it is marked for reward from MinStoryLength
+                // characters, as the credit display counts it.
                 if (descriptionValue.Length > 0)
                 {
                     items.Add(new SurveyAnswerItem()
                     {
                         Question = "SURVEY_WHATWOULDYOUADD",
                         Answer = descriptionValue,
-                        Reward = _surveyTxtWhatYouAdd.Text.Length > 100
+                        Reward = _surveyTxtWhatYouAdd.Text.Length >= MinStoryLength
                     });
                 }
 

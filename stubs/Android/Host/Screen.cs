@@ -97,7 +97,11 @@ namespace AndroidHost
                     return;
                 case Spinner spinner:
                     var items = Items(spinner.Adapter, spinner);
-                    for (int i = 0; i < items.Count; i++) lines.Add($"{new string(' ', inner * 2)}[{i}] {Texts(items[i])}");
+                    for (int i = 0; i < items.Count; i++)
+                    {
+                        var row = i == spinner.SelectedItemPosition ? spinner.SelectedView : items[i];
+                        lines.Add($"{new string(' ', inner * 2)}[{i}] {Texts(row)}" + (row is TextView { Error: not null } e ? " error=" + Quote(e.Error) : ""));
+                    }
                     return;
                 case AutoCompleteTextView field when field.Adapter != null && (field.IsPopupShowing || field.Adapter.Count <= 30):
                     var lineItems = Items(field.Adapter, null);

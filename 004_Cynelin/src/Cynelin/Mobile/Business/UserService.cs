@@ -321,9 +321,7 @@ namespace Cynelin.Mobile.Business
                 DeviceType = deviceType
             };
             var response = await _userInfoClient.SaveSurveysAnswer(currentUser.Token, cmd);
-            // The answers are tracked under HowSatisfiedYouWithApp whatever surveyType was passed
-            // in.
-            _analyticsService.Value.TrackSurveyAnswer(SurveyType.HowSatisfiedYouWithApp, answers);
+            _analyticsService.Value.TrackSurveyAnswer(surveyType, answers);
             return response.RewardStatus;
         }
 

@@ -102,10 +102,6 @@ namespace Cynelin.Mobile.WebClient
             return result;
         }
 
-        /// <summary>
-        /// DeviceLocale is sent but uniqueDeviceId is not put into the request, so DeviceId reaches
-        /// the server unset.
-        /// </summary>
         public async Task<UserRegistrationResponse> RegisterEmptyAccount(System.Guid userId, string uniqueDeviceId, DeviceType deviceType,
             string deviceLocale, string appVersion, string userPlatformId)
         {
@@ -116,6 +112,7 @@ namespace Cynelin.Mobile.WebClient
             {
                 Id = userId,
                 DeviceType = deviceType,
+                DeviceId = uniqueDeviceId,
                 DeviceLocale = deviceLocale,
                 AppVersion = appVersion,
                 UserPlatformId = userPlatformId
