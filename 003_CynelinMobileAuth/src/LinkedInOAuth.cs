@@ -12,6 +12,34 @@ namespace Cynelin.Mobile.Auth
 	public static class LinkedInOAuth
 	{
 		/// <summary>
+		/// Blocks on one HTTP call that exchanges the sign-in page's authorization code for an access
+		/// token. A failed request throws.
+		/// </summary>
+		public static string RetrieveAccessToken(string code)
+		{
+			var form = "grant_type=authorization_code&code=" + Uri.EscapeDataString(code) +
+				"&redirect_uri=" + Uri.EscapeDataString(AuthConfig.LinkedInCallbackUrl) +
+				"&client_id=" + Uri.EscapeDataString(AuthConfig.LinkedInClientId) +
+				"&client_secret=" + Uri.EscapeDataString(AuthConfig.LinkedInClientSecret);
+
+			WebRequest tokenRequest = WebRequest.Create(AuthConfig.LinkedInAccessTokenkUrl);
+			tokenRequest.ContentType = "application/x-www-form-urlencoded";
+			tokenRequest.Method = "POST";
+			using (StreamWriter tokenRequestWriter = new StreamWriter(tokenRequest.GetRequestStream()))
+			{
+				tokenRequestWriter.Write(form);
+			}
+			using (HttpWebResponse tokenResponse = tokenRequest.GetResponse() as HttpWebResponse)
+			{
+				using (StreamReader tokenResponseReader = new StreamReader(tokenResponse.GetResponseStream()))
+				{
+					var jsonResponse = JsonValue.Parse(tokenResponseReader.ReadToEnd()) as JsonObject;
+					return jsonResponse["access_token"];
+				}
+			}
+		}
+
+		/// <summary>
 		/// Blocks on two sequential HTTP calls; callback order is email, first name, last name,
 		/// gender, id, photo URL. A failed request throws before the callback runs.
 		/// </summary>

@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Essentials: permissions (granted), the photo and file pickers (they return the file the device
 // was given), Share and Browser (recorded as handed to another app) and WebAuthenticator (LinkedIn's sign-in page: it
-// returns an access token for the LinkedIn account the device was given).
+// returns an authorization code for the LinkedIn account the device was given).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -142,22 +142,22 @@ namespace Xamarin.Essentials
     {
         public WebAuthenticatorResult(IDictionary<string, string> properties) { Properties = new Dictionary<string, string>(properties); }
         public Dictionary<string, string> Properties { get; }
-        public string AccessToken => Get("access_token");
         public string IdToken => Get("id_token");
         public string Get(string key) => Properties.TryGetValue(key, out var v) ? v : null;
     }
 
     public static class WebAuthenticator
     {
-        /// <summary>Opens the sign-in page; it comes back to the callback address with an access token for the LinkedIn
-        /// account the device was given. Without one the user closes the page: TaskCanceledException.</summary>
+        /// <summary>Opens the sign-in page; it comes back to the callback address with an authorization code for the
+        /// LinkedIn account the device was given. Without one the user closes the page: TaskCanceledException.</summary>
         public static Task<WebAuthenticatorResult> AuthenticateAsync(Uri url, Uri callbackUrl)
         {
             Host.Event($"external: sign-in {url.GetLeftPart(UriPartial.Path)}");
             var account = Host.LinkedInAccount;
             if (account.Email == null) return Task.FromException<WebAuthenticatorResult>(new TaskCanceledException("Authentication was cancelled."));
-            var token = LinkedIn.IssueToken(account);
-            return Task.FromResult(new WebAuthenticatorResult(new Dictionary<string, string> { ["access_token"] = token, ["expires_in"] = "5184000" }));
+            var query = System.Web.HttpUtility.ParseQueryString(url.Query);
+            var code = LinkedIn.IssueCode(account, query["client_id"], query["redirect_uri"]);
+            return Task.FromResult(new WebAuthenticatorResult(new Dictionary<string, string> { ["code"] = code }));
         }
     }
 }

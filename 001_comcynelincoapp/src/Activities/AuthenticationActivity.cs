@@ -91,7 +91,7 @@ namespace com.cynelin.co.app.Activities
         }
 
         /// <summary>
-        /// Signs in through LinkedIn's web page, reads the member's profile with the access token,
+        /// Signs in through LinkedIn's web page, exchanges its code for an access token, reads the member's profile with it,
         /// registers the account with the backend and authorizes by token, as Google's flow does.
         /// </summary>
         protected async void LoginWithLinkedIn()
@@ -107,8 +107,8 @@ namespace com.cynelin.co.app.Activities
                 var authResult = await WebAuthenticator.AuthenticateAsync(new Uri(authorizeUrl), new Uri(AuthConfig.LinkedInCallbackUrl));
 
                 string email = null, firstName = null, lastName = null, id = null, photoUrl = null;
-                // The profile requests block, so they run off the UI thread.
-                await Task.Run(() => LinkedInOAuth.RetrieveUserInfo(authResult.AccessToken, (mail, first, last, gender, userId, photo) =>
+                // The token exchange and the profile requests block, so they run off the UI thread.
+                await Task.Run(() => LinkedInOAuth.RetrieveUserInfo(LinkedInOAuth.RetrieveAccessToken(authResult.Get("code")), (mail, first, last, gender, userId, photo) =>
                 {
                     email = mail;
                     firstName = first;

@@ -1,6 +1,8 @@
-// Stand-in for LinkedIn's profile API (api.linkedin.com): WebRequest hands every https://api.linkedin.com/ request to a
-// small HTTP endpoint of the device on 127.0.0.1, which answers the two profile requests for the LinkedIn account the
-// device was given, in LinkedIn's JSON shape. A custom HttpWebResponse cannot be built on .NET 10, so this is the way.
+// Stand-in for LinkedIn's token and profile API: WebRequest hands every https://api.linkedin.com/ and
+// https://www.linkedin.com/ request to a small HTTP endpoint of the device on 127.0.0.1. It exchanges a code that its
+// sign-in page issued (once, for the client id and redirect address the page was opened with) for an access token, and
+// answers the two profile requests for that token's account, in LinkedIn's JSON shape. A custom HttpWebResponse cannot
+// be built on .NET 10, so this is the way.
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -15,23 +17,32 @@ namespace AndroidHost
     internal static class LinkedIn
     {
         private static readonly Dictionary<string, (string Email, string First, string Last)> _tokens = new Dictionary<string, (string, string, string)>();
+        private static readonly Dictionary<string, ((string Email, string First, string Last) Account, string ClientId, string RedirectUri)> _codes =
+            new Dictionary<string, ((string, string, string), string, string)>();
         private static HttpListener _listener;
         private static string _address;
 
-        public static void Register() => WebRequest.RegisterPrefix("https://api.linkedin.com/", new Creator());
+        public static void Register()
+        {
+            WebRequest.RegisterPrefix("https://api.linkedin.com/", new Creator());
+            WebRequest.RegisterPrefix("https://www.linkedin.com/", new Creator());
+        }
 
         private sealed class Creator : IWebRequestCreate
         {
             public WebRequest Create(Uri uri) => WebRequest.CreateHttp(Start() + uri.PathAndQuery.TrimStart('/'));
         }
 
-        public static string IssueToken((string Email, string First, string Last) account)
+        /// <summary>The sign-in page's authorization code for the account, good once for that client id and redirect address.</summary>
+        public static string IssueCode((string Email, string First, string Last) account, string clientId, string redirectUri)
         {
             Start();
-            var token = Convert.ToBase64String(RandomNumberGenerator.GetBytes(24)).Replace('+', '-').Replace('/', '_');
-            lock (_tokens) _tokens[token] = account;
-            return token;
+            var code = NewSecret();
+            lock (_tokens) _codes[code] = (account, clientId, redirectUri);
+            return code;
         }
+
+        private static string NewSecret() => Convert.ToBase64String(RandomNumberGenerator.GetBytes(24)).Replace('+', '-').Replace('/', '_');
 
         private static string Start()
         {
@@ -64,6 +75,11 @@ namespace AndroidHost
 
         private static void Answer(HttpListenerContext context)
         {
+            if (context.Request.Url.AbsolutePath == "/oauth/v2/accessToken" && context.Request.HttpMethod == "POST")
+            {
+                Exchange(context);
+                return;
+            }
             var auth = context.Request.Headers["Authorization"] ?? "";
             (string Email, string First, string Last) account;
             bool known;
@@ -93,6 +109,28 @@ namespace AndroidHost
                 context.Response.StatusCode = 404;
                 body = new { message = "Resource not found", status = 404 };
             }
+            Write(context, body);
+        }
+
+        /// <summary>The OAuth 2 code exchange: a code it issued, used once, with the same client id and redirect address.</summary>
+        private static void Exchange(HttpListenerContext context)
+        {
+            string text;
+            using (var reader = new System.IO.StreamReader(context.Request.InputStream)) text = reader.ReadToEnd();
+            var form = System.Web.HttpUtility.ParseQueryString(text);
+            string token = null;
+            lock (_tokens)
+            {
+                if (form["grant_type"] == "authorization_code" && form["code"] != null && _codes.Remove(form["code"], out var issued)
+                    && issued.ClientId == form["client_id"] && issued.RedirectUri == form["redirect_uri"])
+                    _tokens[token = NewSecret()] = issued.Account;
+            }
+            if (token == null) context.Response.StatusCode = 400;
+            Write(context, token == null ? new { error = "invalid_request", error_description = "Unable to retrieve access token" } : new { access_token = token });
+        }
+
+        private static void Write(HttpListenerContext context, object body)
+        {
             var bytes = JsonSerializer.SerializeToUtf8Bytes(body);
             context.Response.ContentType = "application/json";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
