@@ -26,8 +26,7 @@ namespace AndroidX.AppCompat.App
         internal ActionBar(AndroidX.AppCompat.Widget.Toolbar toolbar) { _toolbar = toolbar; }
 
         public string Title { get => _toolbar.Title; set => _toolbar.Title = value; }
-        public bool DisplayHomeAsUp { get; private set; }
-        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => DisplayHomeAsUp = showHomeAsUp;
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
         public void SetDisplayShowHomeEnabled(bool showHome) { }
         public void SetHomeAsUpIndicator(int resId) { }
     }

@@ -438,7 +438,6 @@ namespace Android.App
                 {
                     using var client = new HttpClient();
                     using var message = new HttpRequestMessage(HttpMethod.Get, request.Uri.ToString());
-                    foreach (var (name, value) in request.Headers) message.Headers.TryAddWithoutValidation(name, value);
                     using var response = await client.SendAsync(message);
                     if (!response.IsSuccessStatusCode)
                     {
@@ -470,7 +469,6 @@ namespace Android.App
         {
             internal readonly Android.Net.Uri Uri;
             internal string Title, MimeType, DirType, SubPath;
-            internal readonly List<(string, string)> Headers = new List<(string, string)>();
             internal DownloadVisibility Visibility;
 
             public Request(Android.Net.Uri uri) { Uri = uri; }
@@ -478,7 +476,6 @@ namespace Android.App
             public Request SetTitle(string title) { Title = title; return this; }
             public Request SetMimeType(string mimeType) { MimeType = mimeType; return this; }
             public Request SetNotificationVisibility(DownloadVisibility visibility) { Visibility = visibility; return this; }
-            public Request AddRequestHeader(string header, string value) { Headers.Add((header, value)); return this; }
 
             public Request SetDestinationInExternalPublicDir(string dirType, string subPath)
             {

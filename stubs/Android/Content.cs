@@ -305,7 +305,6 @@ namespace Android.Net
         }
 
         public static Uri Parse(string uriString) => new Uri(uriString);
-        public static Uri FromFile(Java.IO.File file) => new Uri(new System.Uri(file.AbsolutePath).AbsoluteUri);
 
         public string Scheme => _uri?.Scheme;
         public string Host => _uri?.Host;

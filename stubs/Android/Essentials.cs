@@ -142,7 +142,6 @@ namespace Xamarin.Essentials
     {
         public WebAuthenticatorResult(IDictionary<string, string> properties) { Properties = new Dictionary<string, string>(properties); }
         public Dictionary<string, string> Properties { get; }
-        public string IdToken => Get("id_token");
         public string Get(string key) => Properties.TryGetValue(key, out var v) ? v : null;
     }
 

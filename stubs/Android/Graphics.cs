@@ -12,14 +12,9 @@ namespace Android.Graphics
         public Color(int argb) { _argb = argb; }
         public Color(int r, int g, int b, int a = 255) { _argb = (a << 24) | ((r & 255) << 16) | ((g & 255) << 8) | (b & 255); }
 
-        public byte A => (byte)(_argb >> 24);
-        public byte R => (byte)(_argb >> 16);
-        public byte G => (byte)(_argb >> 8);
-        public byte B => (byte)_argb;
         public int ToArgb() => _argb;
 
         public static Color Black => new Color(0, 0, 0);
-        public static Color White => new Color(255, 255, 255);
         public static Color Red => new Color(255, 0, 0);
         public static Color Blue => new Color(0, 0, 255);
         public static Color Transparent => new Color(0);
@@ -72,12 +67,6 @@ namespace Android.Graphics
             if (data == null) return false;
             data.SaveTo(stream);
             return true;
-        }
-
-        public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
-        {
-            var scaled = src.Skia.Resize(new SKImageInfo(dstWidth, dstHeight), filter ? new SKSamplingOptions(SKFilterMode.Linear) : new SKSamplingOptions(SKFilterMode.Nearest));
-            return new Bitmap(scaled);
         }
 
         public void Recycle()

@@ -10,7 +10,6 @@ namespace Java.Lang
     public class Object : IDisposable
     {
         public Object() { }
-        public IntPtr Handle => IntPtr.Zero;
         public void Dispose() { Dispose(true); }
         protected virtual void Dispose(bool disposing) { }
 
@@ -92,8 +91,6 @@ namespace Java.Util
             get => _default;
             set => _default = value ?? _default;
         }
-
-        public static void SetDefault(Locale locale) => Default = locale;
 
         public override string ToString() => Country.Length > 0 ? Language + "_" + Country : Language;
     }

@@ -169,8 +169,7 @@ namespace Firebase.Analytics
     {
         private static readonly FirebaseAnalytics _instance = new FirebaseAnalytics();
         public static FirebaseAnalytics GetInstance(Context context) => _instance;
-        public bool CollectionEnabled { get; private set; } = true;
-        public void SetAnalyticsCollectionEnabled(bool enabled) => CollectionEnabled = enabled;
+        public void SetAnalyticsCollectionEnabled(bool enabled) { }
     }
 }
 

@@ -13,18 +13,14 @@ namespace Plugin.InAppBilling
 {
     public enum ItemType { InAppPurchase = 0, Subscription = 1 }
 
-    public enum PurchaseState { Purchased = 0, Canceled, Refunded, Purchasing, Failed, Restored, Deferred, FreeTrial, PaymentPending, Unknown }
+    public enum PurchaseState { Purchased = 0 }
 
     public enum PurchaseError
     {
-        BillingUnavailable, DeveloperError, ItemUnavailable, GeneralError, UserCancelled, AppStoreUnavailable, PaymentNotAllowed,
-        PaymentInvalid, InvalidProduct, ProductRequestFailed, RestoreFailed, ServiceUnavailable, AlreadyOwned, NotOwned
+        BillingUnavailable, ItemUnavailable, UserCancelled, AppStoreUnavailable, PaymentNotAllowed, PaymentInvalid, ServiceUnavailable, NotOwned
     }
 
-    public enum SubscriptionProrationMode
-    {
-        ImmediateWithTimeProration = 1, ImmediateAndChargeProratedPrice = 2, ImmediateWithoutProration = 3, Deferred = 4, ImmediateAndChargeFullPrice = 5
-    }
+    public enum SubscriptionProrationMode { ImmediateWithTimeProration = 1, ImmediateWithoutProration = 3 }
 
     public class InAppBillingProductAndroidExtras
     {
@@ -35,10 +31,8 @@ namespace Plugin.InAppBilling
     public class InAppBillingProduct
     {
         public string Name { get; set; }
-        public string Description { get; set; }
         public string ProductId { get; set; }
         public string LocalizedPrice { get; set; }
-        public string CurrencyCode { get; set; }
         public long MicrosPrice { get; set; }
         public InAppBillingProductAndroidExtras AndroidExtras { get; set; } = new InAppBillingProductAndroidExtras();
     }
@@ -50,8 +44,6 @@ namespace Plugin.InAppBilling
         public string PurchaseToken { get; set; }
         public DateTime TransactionDateUtc { get; set; }
         public PurchaseState State { get; set; }
-        public bool AutoRenewing { get; set; }
-        public bool IsAcknowledged { get; set; }
         public string Payload { get; set; }
     }
 
@@ -94,19 +86,9 @@ namespace Plugin.InAppBilling
             lock (_lock) _granted.Add(productId);
         }
 
-        public bool IsConnected { get; private set; }
+        public Task<bool> ConnectAsync(bool enablePendingPurchases = true) => Task.FromResult(true);
 
-        public Task<bool> ConnectAsync(bool enablePendingPurchases = true)
-        {
-            IsConnected = true;
-            return Task.FromResult(true);
-        }
-
-        public Task DisconnectAsync()
-        {
-            IsConnected = false;
-            return Task.CompletedTask;
-        }
+        public Task DisconnectAsync() => Task.CompletedTask;
 
         public Task<IEnumerable<InAppBillingProduct>> GetProductInfoAsync(ItemType itemType, params string[] productIds) =>
             Task.FromResult<IEnumerable<InAppBillingProduct>>(Products().Where(p => p.Type == itemType && productIds.Contains(p.Product.ProductId)).Select(p => p.Product).ToList());
@@ -139,7 +121,6 @@ namespace Plugin.InAppBilling
                     PurchaseToken = Guid.NewGuid().ToString("N"),
                     TransactionDateUtc = DateTime.UtcNow,
                     State = PurchaseState.Purchased,
-                    AutoRenewing = itemType == ItemType.Subscription,
                     Payload = obfuscatedAccountId,
                 };
                 _owned.Add((itemType, purchase));
@@ -177,11 +158,8 @@ namespace Plugin.InAppBilling
                 InAppBillingProduct Product(JsonElement e) => new InAppBillingProduct
                 {
                     ProductId = S(e, "productId"),
-                    Name = $"{e.GetProperty("credits").GetInt32()} credits",
-                    Description = $"{e.GetProperty("credits").GetInt32()} credits",
                     LocalizedPrice = S(e, "price"),
                     MicrosPrice = e.GetProperty("priceMicros").GetInt64(),
-                    CurrencyCode = S(e, "currency"),
                     AndroidExtras = new InAppBillingProductAndroidExtras { SubscriptionPeriod = S(e, "period"), FreeTrialPeriod = S(e, "trialPeriod") },
                 };
                 return _products = root.GetProperty("packages").EnumerateArray().Select(e => (ItemType.InAppPurchase, Product(e)))

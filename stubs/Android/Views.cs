@@ -213,8 +213,6 @@ namespace Android.Views
         public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
 
         internal override IEnumerable<View> Children { get { lock (_children) return _children.ToList(); } }
-        public int ChildCount { get { lock (_children) return _children.Count; } }
-        public View GetChildAt(int index) { lock (_children) return index >= 0 && index < _children.Count ? _children[index] : null; }
         public int IndexOfChild(View child) { lock (_children) return _children.IndexOf(child); }
         public ViewGroupOverlay Overlay { get; } = new ViewGroupOverlay();
 
@@ -325,7 +323,6 @@ namespace Android.Views
     {
         public int X { get; set; }
         public int Y { get; set; }
-        public GravityFlags Gravity { get; set; }
     }
 
     /// <summary>An activity's or dialog's window: its decor view holds the content.</summary>
@@ -341,12 +338,11 @@ namespace Android.Views
         internal readonly Widget.FrameLayout Content;
         public View DecorView { get; }
         public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
-        public SoftInput SoftInputMode { get; private set; }
         public Drawable Background { get; private set; }
 
-        public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
+        public void SetSoftInputMode(SoftInput mode) { }
         public void SetBackgroundDrawable(Drawable drawable) => Background = drawable;
-        public void SetGravity(GravityFlags gravity) => Attributes.Gravity = gravity;
+        public void SetGravity(GravityFlags gravity) { }
         public bool RequestFeature(WindowFeatures featureId) => true;
     }
 }

@@ -72,8 +72,6 @@ namespace Android.Widget
         public string Hint { get; set; }
         public bool LinksClickable { get; set; } = true;
         public int CurrentTextColor { get; private set; } = unchecked((int)0xff000000);
-        public int LinkTextColor { get; private set; }
-        public float TextSize { get; private set; }
         public TypefaceStyle TypefaceStyle { get; private set; }
 
         public string Error
@@ -85,8 +83,8 @@ namespace Android.Widget
         public void SetError(string error, Drawable icon) => Error = error;
         public void SetTextColor(Color color) => CurrentTextColor = color.ToArgb();
         public void SetTextColor(int color) => CurrentTextColor = color;
-        public void SetLinkTextColor(Color color) => LinkTextColor = color.ToArgb();
-        public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
+        public void SetLinkTextColor(Color color) { }
+        public void SetTextSize(ComplexUnitType unit, float size) { }
         public void SetTypeface(Typeface tf, TypefaceStyle style) => TypefaceStyle = style;
 
         public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom)
@@ -238,8 +236,6 @@ namespace Android.Widget
             _protect = false;
             SetCheckedId(id);
         }
-
-        public void ClearCheck() => Check(NoId);
 
         internal void ChildChecked(CompoundButton button)
         {

@@ -4,8 +4,6 @@ namespace Cynelin.Shared.Domain
     public enum TaskStatus
     {
         Starting = 0,
-        Processing,
-        Success,
         Error
     }
 }

@@ -106,7 +106,6 @@ namespace AndroidHost
         public static Assembly AppAssembly;
         public static string DataDir;
         public static Application Application;
-        public static Context AppBase;
         public static readonly List<Activity> Stack = new List<Activity>();
         public static readonly List<IHostWindow> Windows = new List<IHostWindow>();
         public static readonly Dictionary<View, View> Focus = new Dictionary<View, View>();

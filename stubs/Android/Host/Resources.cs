@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Android.Content;
@@ -86,27 +85,9 @@ namespace AndroidHost
                 var file = Path.Combine(Dir, string.IsNullOrEmpty(language) ? "values" : "values-" + language, "strings.xml");
                 if (File.Exists(file))
                     foreach (var e in XDocument.Load(file).Root.Elements("string"))
-                        table[(string)e.Attribute("name")] = Unescape(e.Value);
+                        table[(string)e.Attribute("name")] = e.Value;
                 return _strings[language ?? ""] = table;
             }
-        }
-
-        /// <summary>What aapt does to a string: whitespace collapsed unless quoted, backslash escapes resolved.</summary>
-        private static string Unescape(string s)
-        {
-            if (s.Length >= 2 && s[0] == '"' && s[s.Length - 1] == '"') s = s.Substring(1, s.Length - 2);
-            else s = Regex.Replace(s, @"\s+", " ").Trim();
-            var sb = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                if (s[i] != '\\' || i + 1 == s.Length) { sb.Append(s[i]); continue; }
-                char c = s[++i];
-                if (c == 'n') sb.Append('\n');
-                else if (c == 't') sb.Append('\t');
-                else if (c == 'u' && i + 4 < s.Length) { sb.Append((char)Convert.ToInt32(s.Substring(i + 1, 4), 16)); i += 4; }
-                else sb.Append(c);
-            }
-            return sb.ToString();
         }
 
         public static int GetColor(int id)

@@ -98,8 +98,7 @@ namespace Cynelin.Mobile.Business
             try
             {
                 LogItem logItem = new LogItem(error, additionalInfo);
-                // The repository's synchronous save waits on the database call itself; waiting on the UI thread for
-                // InsertOrReplaceAsync, whose continuation needs that thread, would never end.
+                // Saved synchronously, so the item is stored before the log call returns.
                 _logItemRepository.InsertOrReplace(logItem);
             }
             catch
