@@ -143,9 +143,8 @@ namespace Cynelin.Server
 
     public class StoreProduct
     {
-        public string ProductId, Price, Currency, Period, TrialPeriod;
+        public string ProductId, Period, TrialPeriod;
         public int Credits, Order;
-        public long PriceMicros;
         public bool IsAlternative;
     }
 

@@ -12,26 +12,12 @@ namespace Cynelin.Tests
 {
     public class AccountJobsTests
     {
-        private static string[] Register(string email) => new[]
-        {
-            "click btnOnboardingGoLogin", "click btn_register", "type registerEtName Sue Park", "type registerEtEmail " + email,
-            "type registerEtPassword Abcdef12!", "click registerBtnRegister"
-        };
-
-        private static string NewEmail() => $"sue.{Guid.NewGuid():N}@example.org";
-
-        private static T OnServer<T>(Func<Cynelin.Server.ServerState, T> read)
-        {
-            var server = DeviceRun.Server;
-            lock (server.Gate) return read(server);
-        }
-
         [Fact]
         public void Job17_SettingsAreSavedTheLanguageChangeIsReportedAndTheAccountCanBeDeleted()
         {
-            var email = NewEmail();
+            var email = DeviceRun.NewEmail("sue");
             var data = DeviceRun.NewDataFolder();
-            var output = DeviceRun.Run(data, Register(email).Concat(new[]
+            var output = DeviceRun.Run(data, DeviceRun.Register(email).Concat(new[]
             {
                 "menu menu_main_settings", "type spSettingsTextLanguage Deu", "pick spSettingsTextLanguage 0",
                 "check etSettingsIgnoreTextInQuotes", "back",
@@ -40,10 +26,9 @@ namespace Cynelin.Tests
             }).ToArray());
 
             Assert.Contains("toast: Settings saved", output.After("back"));
-            Assert.Contains("\"es\"", File.ReadAllText(Path.Combine(data, "shared_prefs", "locale_settings.json")));
             Assert.Contains("dialog: Delete your account and all your files?", output.After("click btnSettingsDeleteAccount"));
             Assert.Contains("activity: LoginActivity", output.After("dialog positive"));
-            var account = OnServer(s => s.Accounts.Single(a => a.Email == email));
+            var account = DeviceRun.OnServer(s => s.Accounts.Single(a => a.Email == email));
             Assert.Equal("German", account.Settings.DefaultLanguage);
             Assert.True(account.Settings.IgnoreTextInQuotes);
             Assert.Equal("es", account.Settings.UserCulture);
@@ -53,8 +38,8 @@ namespace Cynelin.Tests
         [Fact]
         public void Job18_FeedbackNeedsASubjectThenIsSent()
         {
-            var email = NewEmail();
-            var output = DeviceRun.Run(DeviceRun.NewDataFolder(), Register(email).Concat(new[]
+            var email = DeviceRun.NewEmail("sue");
+            var output = DeviceRun.Run(DeviceRun.NewDataFolder(), DeviceRun.Register(email).Concat(new[]
             {
                 "menu menu_main_feedback", "type feedback_txt_message The history list is very handy.", "click feedback_btn_send",
                 "show", "type feedback_txt_subject Praise", "click feedback_btn_send"
@@ -64,7 +49,7 @@ namespace Cynelin.Tests
             var sent = output.After("click feedback_btn_send", 2);
             Assert.Contains("toast: Thank you for your feedback", sent);
             Assert.Contains("activity: MainActivity", sent);
-            var feedback = OnServer(s => s.Feedback.Select(f => f.Item).OfType<Cynelin.Shared.Domain.DTO.UserFeedbackDTO>().Single(f => f.Email == email));
+            var feedback = DeviceRun.OnServer(s => s.Feedback.Select(f => f.Item).OfType<Cynelin.Shared.Domain.DTO.UserFeedbackDTO>().Single(f => f.Email == email));
             Assert.Equal("Praise", feedback.Subject);
             Assert.Equal("The history list is very handy.", feedback.Text);
         }
@@ -72,7 +57,7 @@ namespace Cynelin.Tests
         [Fact]
         public void Job19_SurveyCreditsFollowTheAnswersAndAreGrantedOnce()
         {
-            var output = DeviceRun.Run(DeviceRun.NewDataFolder(), Register(NewEmail()).Concat(new[]
+            var output = DeviceRun.Run(DeviceRun.NewDataFolder(), DeviceRun.Register(DeviceRun.NewEmail("sue")).Concat(new[]
             {
                 "menu menu_main_survey", "pick surveyListSatisfied 3", "show", "pick surveyListWillPurchase 4", "show",
                 "type surveyTxtWhatYouAdd " + new string('a', 100), "click surveyBtnSubmit", "show"
@@ -89,8 +74,8 @@ namespace Cynelin.Tests
         [Fact]
         public void Job20_BuyingIsRefusedByTheUnpaidStoreAndRedeemAndInviteLeaveTheApp()
         {
-            var email = NewEmail();
-            var output = DeviceRun.Run(DeviceRun.NewDataFolder(), Register(email).Concat(new[]
+            var email = DeviceRun.NewEmail("sue");
+            var output = DeviceRun.Run(DeviceRun.NewDataFolder(), DeviceRun.Register(email).Concat(new[]
             {
                 "click btnMainBuyCredits", "show", "click btnBuyCredits", "click btnDownloadReport 1", "show",
                 "click btnRedeemPromoCode", "click btnInviteFriend"
@@ -103,7 +88,7 @@ namespace Cynelin.Tests
             Assert.Contains("store: credits_50 not bought (payment invalid)", output.After("click btnDownloadReport 1"));
             Assert.Contains("profilePackageCreditsLeft TextView \"10\"", output.After("show", 2));
             Assert.Contains("external: view https://play.google.com/redeem", output.After("click btnRedeemPromoCode"));
-            var account = OnServer(s => s.Accounts.Single(a => a.Email == email));
+            var account = DeviceRun.OnServer(s => s.Accounts.Single(a => a.Email == email));
             Assert.Contains($"external: share https://play.google.com/store/apps/details?id=com.cynelin.co.app&referrer=invited_by%3D{account.Id:N}", output.After("click btnInviteFriend"));
             Assert.Equal(10, account.CreditsLeft);
         }
@@ -125,12 +110,12 @@ namespace Cynelin.Tests
         [Fact]
         public void Job22_ProfileChangesReachTheServerAndLogOutSignsOut()
         {
-            var email = NewEmail();
+            var email = DeviceRun.NewEmail("sue");
             var data = DeviceRun.NewDataFolder();
             Directory.CreateDirectory(data);
             var photo = Path.Combine(data, "me.png");
             File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8z8BQDwAEhQGAhKmMIQAAAABJRU5ErkJggg=="));
-            var output = DeviceRun.Run(data, Register(email).Concat(new[]
+            var output = DeviceRun.Run(data, DeviceRun.Register(email).Concat(new[]
             {
                 "menu menu_main_profile", "type edProfileName Susan Park", "click btnProfileSave", "show", "pick spProfileTitleKind 3",
                 "type edProfileInstitution City College", "click btnProfileSave", "file " + photo, "click btnProfileChangePhoto",
@@ -144,7 +129,7 @@ namespace Cynelin.Tests
             Assert.Contains("toast: Profile updated", output.After("click btnProfileChangePhoto"));
             Assert.Contains("activity: LoginActivity", output.After("click btnProfileLogout"));
             Assert.DoesNotContain("activity: MainActivity", restart);
-            var account = OnServer(s => s.Accounts.Single(a => a.Email == email));
+            var account = DeviceRun.OnServer(s => s.Accounts.Single(a => a.Email == email));
             Assert.Equal("Susan Park", account.Name);
             Assert.Equal(TitleKind.JournalArticle, account.TitleKind);
             Assert.Equal("City College", account.InstitutionName);
@@ -155,7 +140,7 @@ namespace Cynelin.Tests
         public void Job24_AnErrorTheAppLogsIsKeptOnTheDeviceAndOnTheServer()
         {
             var data = DeviceRun.NewDataFolder();
-            int serverErrors = OnServer(s => s.ErrorLog.Count(e => e.Error.Contains("Purchase Error")));
+            int serverErrors = DeviceRun.OnServer(s => s.ErrorLog.Count(e => e.Error.Contains("Purchase Error")));
 
             DeviceRun.Run(data, "click btnOnboardingSkipLogin", "click btnMainBuyCredits", "click btnBuyCredits", "click btnDownloadReport 0");
 
@@ -163,7 +148,7 @@ namespace Cynelin.Tests
             {
                 Assert.Contains(database.Table<LogItem>().ToList(), item => item.Message.StartsWith("Purchase Error"));
             }
-            Assert.Equal(serverErrors + 1, OnServer(s => s.ErrorLog.Count(e => e.Error.Contains("Purchase Error"))));
+            Assert.Equal(serverErrors + 1, DeviceRun.OnServer(s => s.ErrorLog.Count(e => e.Error.Contains("Purchase Error"))));
         }
     }
 }

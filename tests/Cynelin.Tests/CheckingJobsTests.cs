@@ -93,14 +93,15 @@ namespace Cynelin.Tests
             var output = DeviceRun.Run(data, "click btnOnboardingSkipLogin", "file " + NewFile(data, "long.txt", NewText(1300)),
                 "click btnMainAnalyzeFile", "show", "check UploadTextFile_RbSpecificPages",
                 "type UploadTextFile_XTxtNumberOfPages 1,3-4", "wait 1500", "show",
+                "type UploadTextFile_XTxtNumberOfPages 1", "wait 1500", "show",
                 "type UploadTextFile_XTxtNumberOfPages 9", "wait 1500", "show");
 
             var allPages = output.After("show");
             Assert.Contains("\"Credits needed: 13\"", allPages);
             Assert.Contains("UploadTextFile_TvSelectPagesText TextView \"Select pages (1-", allPages);
-            var selected = int.Parse(System.Text.RegularExpressions.Regex.Match(output.After("show", 2), "Credits needed: (\\d+)").Groups[1].Value);
-            Assert.InRange(selected, 1, 12);
-            var outOfRange = output.After("show", 3);
+            int Credits(int show) => int.Parse(System.Text.RegularExpressions.Regex.Match(output.After("show", show), "Credits needed: (\\d+)").Groups[1].Value);
+            Assert.InRange(Credits(2), Credits(3) + 1, 12);
+            var outOfRange = output.After("show", 4);
             Assert.Contains("error=\"Pages must be between 1 and", outOfRange);
             Assert.Contains("UploadTextFile_XBtnUpload Button \"Check for plagiarism\" disabled", outOfRange);
         }

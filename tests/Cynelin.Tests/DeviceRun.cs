@@ -24,6 +24,21 @@ namespace Cynelin.Tests
 
         public const string ConsoleMarker = "\n== console ==\n";
 
+        public static string NewEmail(string name) => $"{name}.{Guid.NewGuid():N}@example.org";
+
+        /// <summary>The commands that register a new account from Onboarding, with the password Abcdef12!.</summary>
+        public static string[] Register(string email) => new[]
+        {
+            "click btnOnboardingGoLogin", "click btn_register", "type registerEtName Ann Lee", "type registerEtEmail " + email,
+            "type registerEtPassword Abcdef12!", "click registerBtnRegister"
+        };
+
+        /// <summary>Reads what the server holds, under its lock.</summary>
+        public static T OnServer<T>(Func<ServerState, T> read)
+        {
+            lock (Server.Gate) return read(Server);
+        }
+
         /// <summary>
         /// Starts the device on the data folder, sends the commands and quit, and returns what it printed, then
         /// after ConsoleMarker what the app wrote to its console.

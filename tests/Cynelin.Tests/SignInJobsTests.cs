@@ -9,19 +9,10 @@ namespace Cynelin.Tests
 {
     public class SignInJobsTests
     {
-        private static string NewEmail(string name) => $"{name}.{Guid.NewGuid():N}@example.org";
-
-        private static string Register(string data, string email, string password = "Abcdef12!")
-        {
-            return DeviceRun.Run(data, "click btnOnboardingGoLogin", "click btn_register",
-                "type registerEtName Ann Lee", "type registerEtEmail " + email, "type registerEtPassword " + password,
-                "click registerBtnRegister");
-        }
-
         [Fact]
         public void Job3_RegisterShowsTheEmailErrorFirstThenOpensMain()
         {
-            var email = NewEmail("ann");
+            var email = DeviceRun.NewEmail("ann");
             var output = DeviceRun.Run(DeviceRun.NewDataFolder(), "click btnOnboardingGoLogin", "click btn_register",
                 "type registerEtName Ann Lee", "type registerEtEmail ann.example", "type registerEtPassword abc", "show",
                 "type registerEtPassword Abcdef12!", "click registerBtnRegister", "show",
@@ -38,8 +29,8 @@ namespace Cynelin.Tests
         [Fact]
         public void Job4_LoginOnASecondDeviceRefusesAWrongPasswordThenOpensMain()
         {
-            var email = NewEmail("carl");
-            Register(DeviceRun.NewDataFolder(), email);
+            var email = DeviceRun.NewEmail("carl");
+            DeviceRun.Run(DeviceRun.NewDataFolder(), DeviceRun.Register(email));
 
             var output = DeviceRun.Run(DeviceRun.NewDataFolder(), "click btnOnboardingGoLogin",
                 "type edEmail " + email, "type edPassword Wrong123!", "click btn_login",
@@ -63,8 +54,8 @@ namespace Cynelin.Tests
         [Fact]
         public void Job6_ForgotPasswordRefusesAnUnknownEmailThenSendsTheMail()
         {
-            var email = NewEmail("dora");
-            Register(DeviceRun.NewDataFolder(), email);
+            var email = DeviceRun.NewEmail("dora");
+            DeviceRun.Run(DeviceRun.NewDataFolder(), DeviceRun.Register(email));
 
             var output = DeviceRun.Run(DeviceRun.NewDataFolder(), "click btnOnboardingGoLogin", "click btn_forgot_password",
                 "type edPasswordRecoveryEmail nobody@example.org", "click btnPasswordRecoverySubmit",
@@ -80,7 +71,7 @@ namespace Cynelin.Tests
         [Fact]
         public void Job7_GoogleSignInMakesASocialAccountAndOpensMain()
         {
-            var email = NewEmail("gina");
+            var email = DeviceRun.NewEmail("gina");
             var output = DeviceRun.Run(DeviceRun.NewDataFolder(), "google " + email + " Gina", "click btnOnboardingGoLogin", "click btn_login_goggle");
 
             Assert.Contains("activity: MainActivity", output.After("click btn_login_goggle"));
@@ -92,7 +83,7 @@ namespace Cynelin.Tests
         [Fact]
         public void Job8_LinkedInSignInMakesAnAccountWithTheProfileNameAndOpensMain()
         {
-            var email = NewEmail("bob");
+            var email = DeviceRun.NewEmail("bob");
             var output = DeviceRun.Run(DeviceRun.NewDataFolder(), $"linkedin {email} Bob Stone", "click btnOnboardingGoLogin", "click btn_login_linkedin");
 
             Assert.Contains("activity: MainActivity", output.After("click btn_login_linkedin"));
@@ -105,7 +96,7 @@ namespace Cynelin.Tests
         public void Job9_ReturningUserIsSignedInByTokenAndGoesStraightToMain()
         {
             var data = DeviceRun.NewDataFolder();
-            Register(data, NewEmail("eve"));
+            DeviceRun.Run(data, DeviceRun.Register(DeviceRun.NewEmail("eve")));
 
             var output = DeviceRun.Run(data, "show");
 
@@ -116,8 +107,8 @@ namespace Cynelin.Tests
         public void ReturningUserWhoseTokenTheServerNoLongerKnowsIsSignedOut()
         {
             var data = DeviceRun.NewDataFolder();
-            var email = NewEmail("fay");
-            Register(data, email);
+            var email = DeviceRun.NewEmail("fay");
+            DeviceRun.Run(data, DeviceRun.Register(email));
             var server = DeviceRun.Server;
             lock (server.Gate)
             {
