@@ -1,10 +1,12 @@
 // Stand-in for the app's backend server: files (api/FileUpload/*, api/UserFile/*, FileDownload/*, the public link).
 // An upload is a slot (CreateUploadFileRequest), a PUT of the raw bytes to the server's own URL, then
-// ProcessUploadedFile, which reads the text: .txt files and typed text as UTF-8, a URL upload carries the URL as
-// its bytes (fetched when its check runs), an image has no text reader here, nor have other document formats
-// (pdf, docx, …: ValidationError/OtherError). A text longer than MaxTextLength characters is refused
-// (ValidationError/SizeLimitError). Pages are Settings.DocumentSplitSymbolsCount characters each. The lists show
-// the files whose check was started. The report, the original and the converted text are served here as files.
+// ProcessUploadedFile, which reads the text: .txt files and typed text as UTF-8, .pdf with PdfPig, .docx with the
+// Open XML SDK; a URL upload carries the URL as its bytes (fetched when its check runs; one typed without a scheme is
+// http://). An image has no text reader here; other document formats (.doc, .rtf, .odt, …: no served package reads
+// them) and a file its package cannot read are refused (ValidationError/OtherError). A text longer than MaxTextLength
+// characters is refused (ValidationError/SizeLimitError). Pages are Settings.DocumentSplitSymbolsCount characters
+// each. The lists show the files whose check was started. The report, the original and the converted text are
+// served here as files.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,9 +17,13 @@ using Cynelin.Shared.Domain;
 using Cynelin.Shared.Domain.DTO;
 using Cynelin.Shared.Domain.DTO.Requests;
 using Cynelin.Shared.Domain.DTO.Responses;
+using DocumentFormat.OpenXml.Packaging;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Newtonsoft.Json;
+using UglyToad.PdfPig;
+using UglyToad.PdfPig.DocumentLayoutAnalysis.TextExtractor;
+using Paragraph = DocumentFormat.OpenXml.Wordprocessing.Paragraph;
 
 namespace Cynelin.Server
 {
@@ -63,12 +69,15 @@ namespace Cynelin.Server
                 {
                     case FileType.Url:
                         f.Url = Encoding.UTF8.GetString(f.Bytes).Trim();
+                        if (!f.Url.Contains("://")) f.Url = "http://" + f.Url;
                         if (!Uri.TryCreate(f.Url, UriKind.Absolute, out var uri) || (uri.Scheme != "http" && uri.Scheme != "https"))
                             return Invalid(FileValidationResponseStatus.OtherError, "Not a web address: " + f.Url);
                         break;
                     case FileType.Document:
-                        if (!IsText(f)) return Invalid(FileValidationResponseStatus.OtherError, $"There is no text reader for {f.Extension} files here");
-                        string text = new StreamReader(new MemoryStream(f.Bytes), Encoding.UTF8, true).ReadToEnd();
+                        string text;
+                        try { text = TextOf(f); }
+                        catch (Exception e) { return Invalid(FileValidationResponseStatus.OtherError, $"The {f.Extension} file could not be read: {e.Message}"); }
+                        if (text == null) return Invalid(FileValidationResponseStatus.OtherError, $"There is no text reader for {f.Extension} files here");
                         if (text.Length > MaxTextLength)
                         {
                             var tooLong = Invalid(FileValidationResponseStatus.SizeLimitError, $"The text is longer than {MaxTextLength} characters");
@@ -201,10 +210,19 @@ namespace Cynelin.Server
             catch (FormatException) { return name; }
         }
 
-        private static bool IsText(StoredFile f)
+        /// <summary>A document's text: .txt as UTF-8, .pdf page by page, .docx paragraph by paragraph; null for other formats.</summary>
+        private static string TextOf(StoredFile f)
         {
             string extension = (f.Extension ?? Path.GetExtension(f.Name) ?? "").Trim().TrimStart('.').ToLowerInvariant();
-            return extension == "txt" || (extension == "" && (f.MimeType == null || f.MimeType.StartsWith("text/plain")));
+            if (extension == "txt" || (extension == "" && (f.MimeType == null || f.MimeType.StartsWith("text/plain"))))
+                return new StreamReader(new MemoryStream(f.Bytes), Encoding.UTF8, true).ReadToEnd();
+            if (extension == "pdf")
+                using (var pdf = PdfDocument.Open(f.Bytes))
+                    return string.Join("\n", pdf.GetPages().Select(p => ContentOrderTextExtractor.GetText(p)));
+            if (extension == "docx")
+                using (var word = WordprocessingDocument.Open(new MemoryStream(f.Bytes), false))
+                    return string.Join("\n", word.MainDocumentPart.Document.Body.Descendants<Paragraph>().Select(p => p.InnerText));
+            return null;
         }
 
         private static string OriginalName(StoredFile f) =>

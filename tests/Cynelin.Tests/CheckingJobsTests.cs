@@ -8,6 +8,10 @@ using System.Text;
 using System.Threading.Tasks;
 using Cynelin.Shared.Domain;
 using SkiaSharp;
+using UglyToad.PdfPig.Content;
+using UglyToad.PdfPig.Core;
+using UglyToad.PdfPig.Fonts.Standard14Fonts;
+using UglyToad.PdfPig.Writer;
 using Xunit;
 
 namespace Cynelin.Tests
@@ -30,6 +34,21 @@ namespace Cynelin.Tests
             Directory.CreateDirectory(folder);
             var path = Path.Combine(folder, name);
             File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>A one-page PDF of the text, twelve words a line, in a standard font.</summary>
+        private static string NewPdf(string folder, string name, string text)
+        {
+            Directory.CreateDirectory(folder);
+            var builder = new PdfDocumentBuilder();
+            var font = builder.AddStandard14Font(Standard14Font.Helvetica);
+            var page = builder.AddPage(PageSize.A4);
+            var words = text.Split(' ');
+            for (int i = 0; i * 12 < words.Length; i++)
+                page.AddText(string.Join(" ", words.Skip(i * 12).Take(12)), 10, new PdfPoint(40, 800 - i * 14), font);
+            var path = Path.Combine(folder, name);
+            File.WriteAllBytes(path, builder.Build());
             return path;
         }
 
@@ -56,10 +75,12 @@ namespace Cynelin.Tests
         public void Job10_DocumentRowMovesOnByItselfToAFinishedRowWithAPercent()
         {
             var data = DeviceRun.NewDataFolder();
-            var name = $"notes-{Guid.NewGuid():N}.txt";
-            var output = DeviceRun.Run(data, "click btnOnboardingSkipLogin", "file " + NewFile(data, name, NewText(150)),
-                "click btnMainAnalyzeFile", "show", "click UploadTextFile_XBtnUpload", "show", "wait 4500", "show");
+            var name = $"essay-{Guid.NewGuid():N}.pdf";
+            var output = DeviceRun.Run(data, "click btnOnboardingSkipLogin", "file " + NewPdf(data, name, NewText(150)),
+                "click btnMainAnalyzeFile", "type UploadTextFile_SpTextLanguage Deu", "pick UploadTextFile_SpTextLanguage 0", "show",
+                "click UploadTextFile_XBtnUpload", "show", "wait 4500", "show");
 
+            Assert.Contains("UploadTextFile_SpTextLanguage ClearableAutoCompleteTextView \"Deutsch\"", output.After("show"));
             Assert.Contains("UploadTextFile_CreditsWillBe TextView \"Credits needed: 2\"", output.After("show"));
             Assert.Contains("activity: MainActivity", output.After("click UploadTextFile_XBtnUpload"));
             Assert.Matches(name + @" \| (Pending|Processing)", output.After("show", 2));
