@@ -29,14 +29,6 @@ namespace Cynelin.Tests
             return string.Join(" ", Enumerable.Range(0, words).Select(i => Words[random.Next(Words.Length)] + (i % 9 == 8 ? random.Next(1000) + "." : ""))) + ".";
         }
 
-        private static string NewFile(string folder, string name, string text)
-        {
-            Directory.CreateDirectory(folder);
-            var path = Path.Combine(folder, name);
-            File.WriteAllText(path, text);
-            return path;
-        }
-
         /// <summary>A one-page PDF of the text, twelve words a line, in a standard font.</summary>
         private static string NewPdf(string folder, string name, string text)
         {
@@ -52,24 +44,7 @@ namespace Cynelin.Tests
             return path;
         }
 
-        private static StoredFileView ServerFile(string name)
-        {
-            var server = DeviceRun.Server;
-            lock (server.Gate)
-            {
-                var file = server.Files.Single(f => f.Name == name);
-                return new StoredFileView { Id = file.Id, Status = file.Status, Bytes = file.Bytes };
-            }
-        }
-
-        private class StoredFileView
-        {
-            public Guid Id;
-            public FileStatus Status;
-            public byte[] Bytes;
-        }
-
-        private static string[] CheckDocument(string path) => new[] { "file " + path, "click btnMainAnalyzeFile", "click UploadTextFile_XBtnUpload" };
+        private static Cynelin.Server.StoredFile ServerFile(string name) => DeviceRun.OnServer(s => s.Files.Single(f => f.Name == name));
 
         [Fact]
         public void Job10_DocumentRowMovesOnByItselfToAFinishedRowWithAPercent()
@@ -96,9 +71,9 @@ namespace Cynelin.Tests
             var first = $"first-{Guid.NewGuid():N}.txt";
             var second = $"second-{Guid.NewGuid():N}.txt";
             var output = DeviceRun.Run(data, new[] { "click btnOnboardingSkipLogin" }
-                .Concat(CheckDocument(NewFile(data, first, shared + " His notebook filled with names and dates.")))
+                .Concat(DeviceRun.CheckDocument(DeviceRun.NewFile(data, first, shared + " His notebook filled with names and dates.")))
                 .Concat(new[] { "wait 3500" })
-                .Concat(CheckDocument(NewFile(data, second, "My grandmother told stories about the sea. " + shared)))
+                .Concat(DeviceRun.CheckDocument(DeviceRun.NewFile(data, second, "My grandmother told stories about the sea. " + shared)))
                 .Concat(new[] { "wait 4500", "show", "pick listMainHistory 1", "show" }).ToArray());
 
             Assert.Matches(second + @" \| .* \| [1-9]\d*%", output.After("show"));
@@ -111,7 +86,7 @@ namespace Cynelin.Tests
         public void Job12_CreditsFollowTheSelectedPagesAndAPageOutOfRangeIsRefused()
         {
             var data = DeviceRun.NewDataFolder();
-            var output = DeviceRun.Run(data, "click btnOnboardingSkipLogin", "file " + NewFile(data, "long.txt", NewText(1300)),
+            var output = DeviceRun.Run(data, "click btnOnboardingSkipLogin", "file " + DeviceRun.NewFile(data, "long.txt", NewText(1300)),
                 "click btnMainAnalyzeFile", "show", "check UploadTextFile_RbSpecificPages",
                 "type UploadTextFile_XTxtNumberOfPages 1,3-4", "wait 1500", "show",
                 "type UploadTextFile_XTxtNumberOfPages 1", "wait 1500", "show",
@@ -204,7 +179,7 @@ namespace Cynelin.Tests
         {
             var data = DeviceRun.NewDataFolder();
             var output = DeviceRun.Run(data, new[] { "click btnOnboardingSkipLogin" }
-                .Concat(CheckDocument(NewFile(data, "long.txt", NewText(1300))))
+                .Concat(DeviceRun.CheckDocument(DeviceRun.NewFile(data, "long.txt", NewText(1300))))
                 .Concat(new[] { "dialog negative", "show", "click RetryFile_RetryButton", "dialog positive", "wait 4500", "show" }).ToArray());
 
             Assert.Contains("dialog: This check needs 13 credits and you have 10.", output.After("click UploadTextFile_XBtnUpload"));
@@ -220,9 +195,9 @@ namespace Cynelin.Tests
             var shared = $"Quiet gardens {Guid.NewGuid():N} bloom behind the old stone walls of the town every spring.";
             var name = $"details-{Guid.NewGuid():N}.txt";
             var output = DeviceRun.Run(data, new[] { "click btnOnboardingSkipLogin" }
-                .Concat(CheckDocument(NewFile(data, "source.txt", shared)))
+                .Concat(DeviceRun.CheckDocument(DeviceRun.NewFile(data, "source.txt", shared)))
                 .Concat(new[] { "wait 3500" })
-                .Concat(CheckDocument(NewFile(data, name, shared + " " + NewText(20))))
+                .Concat(DeviceRun.CheckDocument(DeviceRun.NewFile(data, name, shared + " " + NewText(20))))
                 .Concat(new[] { "wait 4500", "pick listMainHistory 1", "show", "pick layoutDetailsPassages 0", "back",
                     "click btnDetailsDownloadPdf", "click btnDetailsShare", "click btnDetailsDelete", "dialog positive", "show" }).ToArray());
 
@@ -238,11 +213,7 @@ namespace Cynelin.Tests
             Assert.Contains("dialog: Delete this file and its results?", output.After("click btnDetailsDelete"));
             Assert.Contains("activity: MainActivity", output.After("dialog positive"));
             Assert.DoesNotContain(name, output.After("show", 2));
-            var server = DeviceRun.Server;
-            lock (server.Gate)
-            {
-                Assert.DoesNotContain(server.Files, f => f.Name == name);
-            }
+            Assert.DoesNotContain(name, DeviceRun.OnServer(s => s.Files.Select(f => f.Name).ToList()));
         }
 
         [Fact]
@@ -250,7 +221,7 @@ namespace Cynelin.Tests
         {
             var data = DeviceRun.NewDataFolder();
             var name = $"pushed-{Guid.NewGuid():N}.txt";
-            DeviceRun.Run(data, new[] { "click btnOnboardingSkipLogin" }.Concat(CheckDocument(NewFile(data, name, NewText(30)))).Concat(new[] { "wait 4000" }).ToArray());
+            DeviceRun.Run(data, new[] { "click btnOnboardingSkipLogin" }.Concat(DeviceRun.CheckDocument(DeviceRun.NewFile(data, name, NewText(30)))).Concat(new[] { "wait 4000" }).ToArray());
             var id = ServerFile(name).Id;
             var token = "token-" + Guid.NewGuid().ToString("N");
 
@@ -259,11 +230,7 @@ namespace Cynelin.Tests
                 $"push NotificationType=FileDeleted FileId={id}", "show", "back",
                 $"push NotificationType=FileProcessed FileId={id} FileName={name} FileStatus=Success UserId=user", "tap 1", "show");
 
-            var server = DeviceRun.Server;
-            lock (server.Gate)
-            {
-                Assert.Contains(server.Accounts, a => a.DeviceTokens.Any(t => t.DeviceToken == token));
-            }
+            Assert.True(DeviceRun.OnServer(s => s.Accounts.Any(a => a.DeviceTokens.Any(t => t.DeviceToken == token))));
             Assert.Contains(name + " | Processing", output.After("show"));
             Assert.DoesNotContain(name, output.After("show", 2));
             Assert.Contains($"notification: {name} has been checked | Tap to see the results.", output.After("push NotificationType=FileProcessed FileId=" + id + $" FileName={name} FileStatus=Success UserId=user"));

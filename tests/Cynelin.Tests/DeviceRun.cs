@@ -33,6 +33,17 @@ namespace Cynelin.Tests
             "type registerEtPassword Abcdef12!", "click registerBtnRegister"
         };
 
+        public static string NewFile(string folder, string name, string text)
+        {
+            Directory.CreateDirectory(folder);
+            var path = Path.Combine(folder, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        /// <summary>The commands that check the document at path from Main, uploading it at once.</summary>
+        public static string[] CheckDocument(string path) => new[] { "file " + path, "click btnMainAnalyzeFile", "click UploadTextFile_XBtnUpload" };
+
         /// <summary>Reads what the server holds, under its lock.</summary>
         public static T OnServer<T>(Func<ServerState, T> read)
         {

@@ -32,11 +32,10 @@ namespace Cynelin.Tests
 
         public void Check(string name, string text)
         {
-            var path = Path.Combine(Data, name);
-            File.WriteAllText(path, text);
-            Device.Run("file " + path);
-            Device.Run("click btnMainAnalyzeFile");
-            Device.Run("click UploadTextFile_XBtnUpload");
+            foreach (var command in DeviceRun.CheckDocument(DeviceRun.NewFile(Data, name, text)))
+            {
+                Device.Run(command);
+            }
         }
     }
 
@@ -104,11 +103,7 @@ namespace Cynelin.Tests
 
             Assert.Contains("store: credits_10 bought", bought);
             Assert.Equal(before + 10, ChecksLeft(_app.Device.Show()));
-            var server = DeviceRun.Server;
-            lock (server.Gate)
-            {
-                Assert.Contains(server.Accounts, a => a.Grants.Any(g => g.Package.ProductId == "credits_10"));
-            }
+            Assert.True(DeviceRun.OnServer(s => s.Accounts.Any(a => a.Grants.Any(g => g.Package.ProductId == "credits_10"))));
         }
     }
 }
