@@ -23,7 +23,7 @@ namespace Cynelin.Tests
             Assert.Contains("registerEtEmail EditText \"ann.example\" focused error=\"This e-mail is not valid\"", afterBadEmail);
             Assert.Contains("registerTvComplexity TextView \"Strong password\"", afterBadEmail);
             Assert.Contains("activity: MainActivity", output.After("click registerBtnRegister", 2));
-            Assert.Equal("Ann Lee", DeviceRun.Server.Accounts.Single(a => a.Email == email).Name);
+            Assert.Equal("Ann Lee", DeviceRun.OnServer(s => s.Accounts.Single(a => a.Email == email).Name));
         }
 
         [Fact]
@@ -65,7 +65,7 @@ namespace Cynelin.Tests
             var sent = output.After("click btnPasswordRecoverySubmit", 2);
             Assert.Contains("toast: We have sent you an e-mail to reset your password", sent);
             Assert.Contains("activity: LoginActivity", sent);
-            Assert.Contains(email, DeviceRun.Server.PasswordRecoveryRequests);
+            Assert.Contains(email, DeviceRun.OnServer(s => s.PasswordRecoveryRequests.ToList()));
         }
 
         [Fact]
@@ -75,7 +75,7 @@ namespace Cynelin.Tests
             var output = DeviceRun.Run(DeviceRun.NewDataFolder(), "google " + email + " Gina", "click btnOnboardingGoLogin", "click btn_login_goggle");
 
             Assert.Contains("activity: MainActivity", output.After("click btn_login_goggle"));
-            var account = DeviceRun.Server.Accounts.Single(a => a.Email == email);
+            var account = DeviceRun.OnServer(s => s.Accounts.Single(a => a.Email == email));
             Assert.Equal(LoginProvider.Google, account.Provider);
             Assert.Equal("Gina", account.Name);
         }
@@ -87,7 +87,7 @@ namespace Cynelin.Tests
             var output = DeviceRun.Run(DeviceRun.NewDataFolder(), $"linkedin {email} Bob Stone", "click btnOnboardingGoLogin", "click btn_login_linkedin");
 
             Assert.Contains("activity: MainActivity", output.After("click btn_login_linkedin"));
-            var account = DeviceRun.Server.Accounts.Single(a => a.Email == email);
+            var account = DeviceRun.OnServer(s => s.Accounts.Single(a => a.Email == email));
             Assert.Equal(LoginProvider.LinkedIn, account.Provider);
             Assert.Equal("Bob Stone", account.Name);
         }

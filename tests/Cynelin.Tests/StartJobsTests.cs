@@ -21,13 +21,13 @@ namespace Cynelin.Tests
         [Fact]
         public void Job2_SkipRegistrationMakesAnAnonymousAccountAndOpensMain()
         {
-            int anonymousBefore = DeviceRun.Server.Accounts.Count(a => a.Anonymous);
+            int anonymousBefore = DeviceRun.OnServer(s => s.Accounts.Count(a => a.Anonymous));
 
             var output = DeviceRun.Run(DeviceRun.NewDataFolder(), "click btnOnboardingSkipLogin", "show");
 
             Assert.Contains("activity: MainActivity", output.After("click btnOnboardingSkipLogin"));
             Assert.Contains("txtMainChecksLeft TextView \"Checks left: 10\"", output.After("show"));
-            Assert.Equal(anonymousBefore + 1, DeviceRun.Server.Accounts.Count(a => a.Anonymous));
+            Assert.Equal(anonymousBefore + 1, DeviceRun.OnServer(s => s.Accounts.Count(a => a.Anonymous)));
         }
     }
 }

@@ -100,7 +100,7 @@ namespace AndroidHost
                     for (int i = 0; i < items.Count; i++)
                     {
                         var row = i == spinner.SelectedItemPosition ? spinner.SelectedView : items[i];
-                        lines.Add($"{new string(' ', inner * 2)}[{i}] {Texts(row)}" + (row is TextView { Error: not null } e ? " error=" + Quote(e.Error) : ""));
+                        lines.Add($"{new string(' ', inner * 2)}[{i}] {Texts(row)}" + ErrorOf(row));
                     }
                     return;
                 case AutoCompleteTextView field when field.Adapter != null && (field.IsPopupShowing || field.Adapter.Count <= 30):
@@ -113,6 +113,8 @@ namespace AndroidHost
             }
             foreach (var child in v.Children) Lines(child, inner, lines);
         }
+
+        private static string ErrorOf(View v) => v is TextView { Error: not null } e ? " error=" + Quote(e.Error) : "";
 
         private static string Describe(View v)
         {
@@ -127,7 +129,7 @@ namespace AndroidHost
             if (!v.Enabled) s += " disabled";
             if (v is CompoundButton { Checked: true }) s += " checked";
             if (v.IsFocused) s += " focused";
-            if (v is TextView { Error: not null } e) s += " error=" + Quote(e.Error);
+            s += ErrorOf(v);
             switch (v)
             {
                 case Spinner sp: s += $" selected={sp.SelectedItemPosition}"; break;
