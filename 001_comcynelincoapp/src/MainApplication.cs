@@ -29,6 +29,7 @@ namespace com.cynelin.co.app
         private LocaleManager localeManager;
         private Context _applicationContext;
         private Context _baseContext;
+        private Java.Lang.Thread.IUncaughtExceptionHandler _previousUncaughtExceptionHandler;
 
         private readonly Type[] securedActivities = { typeof(Activities.MainActivity) };
 
@@ -58,8 +59,9 @@ namespace com.cynelin.co.app
                 AndroidEnvironment.UnhandledExceptionRaiser += HandleAndroidException; //Android
 
 
-            // This instance also receives uncaught Java-thread exceptions, replacing any previous
-            // default handler.
+            // This instance also receives uncaught Java-thread exceptions; it logs them and hands
+            // them on to the previous default handler, which ends the process.
+            _previousUncaughtExceptionHandler = Java.Lang.Thread.DefaultUncaughtExceptionHandler;
             Java.Lang.Thread.DefaultUncaughtExceptionHandler = this;
 
             // The warm-up request runs on a pool thread so start-up does not wait on the network.
@@ -153,12 +155,13 @@ namespace com.cynelin.co.app
 
         private void HandleExceptions(object sender, UnhandledExceptionEventArgs e)
         {            
-            GlobalContext.Container.Resolve<ILogger>().LogError(e.ToString(), true);
+            GlobalContext.Container.Resolve<ILogger>().LogError(e.ExceptionObject.ToString(), true);
         }
 
         public void UncaughtException(Java.Lang.Thread thread, Throwable ex)
         {          
             GlobalContext.Container.Resolve<ILogger>().LogException(ex, true);
+            _previousUncaughtExceptionHandler?.UncaughtException(thread, ex);
         }
     }
 }

@@ -53,7 +53,8 @@ namespace Cynelin.Tests
             var name = $"essay-{Guid.NewGuid():N}.pdf";
             var output = DeviceRun.Run(data, "click btnOnboardingSkipLogin", "file " + NewPdf(data, name, NewText(150)),
                 "click btnMainAnalyzeFile", "type UploadTextFile_SpTextLanguage Deu", "pick UploadTextFile_SpTextLanguage 0", "show",
-                "click UploadTextFile_XBtnUpload", "show", "wait 4500", "show");
+                "click UploadTextFile_XBtnUpload", "show", "wait 4500", "show",
+                "file " + DeviceRun.NewFile(data, "formula.odf", "x = 1"), "click btnMainAnalyzeFile");
 
             Assert.Contains("UploadTextFile_SpTextLanguage ClearableAutoCompleteTextView \"Deutsch\"", output.After("show"));
             Assert.Contains("UploadTextFile_CreditsWillBe TextView \"Credits needed: 2\"", output.After("show"));
@@ -61,6 +62,10 @@ namespace Cynelin.Tests
             Assert.Matches(name + @" \| (Pending|Processing)", output.After("show", 2));
             Assert.Matches(name + @" \| .* \| \d+%", output.After("show", 3));
             Assert.Equal(FileStatus.Success, ServerFile(name).Status);
+            // A file the app cannot read is refused with a warning, and the upload screen is not left loading.
+            var refused = output.After("click btnMainAnalyzeFile", 2);
+            Assert.Contains("toast: .odf files are not support by application.", refused);
+            Assert.DoesNotContain("loading:", refused);
         }
 
         [Fact]

@@ -90,6 +90,64 @@ namespace Cynelin.Tests
         }
 
         [Fact]
+        public async Task RequestsTheServerRefuses_AreShownAsErrorsWithoutCrashingOrLosingState()
+        {
+            var me = Cynelin.Mobile.Business.SessionService.CurrentUser;
+            var account = DeviceRun.OnServer(s => s.Accounts.Single(a => a.Id == me.Id));
+            var name = $"refused-{Guid.NewGuid():N}.txt";
+            _app.Check(name, $"Refused delete {Guid.NewGuid():N} of a short text about bridges and harbours.");
+            var fileId = DeviceRun.OnServer(s => s.Files.Single(f => f.Name == name).Id);
+            void Refuse(bool refuse) { lock (DeviceRun.Server.Gate) account.Deactivated = refuse; }
+
+            _app.Device.Run("click btnMainBuyCredits");
+            Refuse(true);
+            string invite, feedback, settings;
+            try
+            {
+                invite = _app.Device.Run("click btnInviteFriend");
+                await Assert.ThrowsAnyAsync<Exception>(() => GlobalContext.Container.Resolve<IUserFileService>().DeleteFile(fileId));
+            }
+            finally { Refuse(false); }
+
+            _app.Device.Run("back");
+            foreach (var command in new[] { "menu menu_main_feedback", "type feedback_txt_name Ann", "type feedback_txt_email ann@example.org",
+                "type feedback_txt_subject Hello", "type feedback_txt_message A short note." })
+            {
+                _app.Device.Run(command);
+            }
+
+            Refuse(true);
+            try { feedback = _app.Device.Run("click feedback_btn_send"); }
+            finally { Refuse(false); }
+            _app.Device.Run("back");
+            _app.Device.Run("menu menu_main_settings");
+            _app.Device.Run("check etSettingsIgnoreTextInQuotes");
+            Refuse(true);
+            try { settings = _app.Device.Run("back"); }
+            finally { Refuse(false); }
+
+            Assert.Contains("toast: Something went wrong", invite);
+            Assert.DoesNotContain("error:", invite);
+            Assert.Contains("toast: Something went wrong", feedback);
+            Assert.DoesNotContain("error:", feedback);
+            Assert.DoesNotContain("activity:", feedback);
+            Assert.Contains("toast: Something went wrong", settings);
+            Assert.DoesNotContain("error:", settings);
+            Assert.Contains("activity: MainActivity", settings);
+            Assert.False(GlobalContext.Container.Resolve<IUserFileRepository>().GetById(fileId).IsBeingDeleted);
+        }
+
+        [Fact]
+        public async Task UpdateUserTitle_StoresTheTitleTheServerSaved()
+        {
+            await GlobalContext.Container.Resolve<IUserService>().UpdateUserTitle("Librarian", TitleKind.Teacher);
+
+            var me = Cynelin.Mobile.Business.SessionService.CurrentUser;
+            Assert.Equal("Librarian", me.Title);
+            Assert.Equal(TitleKind.Teacher, me.TitleKind);
+        }
+
+        [Fact]
         public void BillingReconciliation_CreditsAPurchaseTheStoreGranted()
         {
             int ChecksLeft(string screen) => int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "Checks left: (\\d+)").Groups[1].Value);

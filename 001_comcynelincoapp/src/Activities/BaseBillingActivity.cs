@@ -103,9 +103,9 @@ namespace com.cynelin.co.app.Activities
                                 }
                             }
 
-                            // This blocks the calling thread for one second before the finally
-                            // block runs.
-                            System.Threading.Thread.Sleep(1000);
+                            // Waits one second, without blocking the UI thread, before the
+                            // finally block runs.
+                            await Task.Delay(1000);
                         }
                     }
                 }
@@ -114,7 +114,7 @@ namespace com.cynelin.co.app.Activities
             {
                 HandleConnectinBillingException(billingEx);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 _logger.Value.LogException(ex, false);
             }
@@ -151,7 +151,7 @@ namespace com.cynelin.co.app.Activities
             {
                 HandlePurchasingBillingException(ex);
             }
-            catch (Exception ex)
+            catch (System.Exception ex)
             {
                 _logger.Value.LogException(ex);
             }
@@ -173,7 +173,7 @@ namespace com.cynelin.co.app.Activities
                 // When the billing service cannot connect on a device whose build fingerprint
                 // contains "vbox" or "generic", placeholder products are built from the first
                 // three entries of _products. This needs at least three entries, or First throws
-                // and the error is swallowed below.
+                // and the error is logged below.
                 if (!await CrossInAppBilling.Current.ConnectAsync())
                 {
                     string fingerprint = global::Android.OS.Build.Fingerprint;
@@ -183,8 +183,8 @@ namespace com.cynelin.co.app.Activities
                         return new List<InAppBillingProduct>
                         {
                             new InAppBillingProduct { Name = _products.First().PackageSize.ToString(), ProductId = _products.First().ProductId },
-                            new InAppBillingProduct { Name = _products.Skip(1).First().ToString(), ProductId = _products.Skip(1).First().ProductId },
-                            new InAppBillingProduct { Name = _products.Skip(2).First().ToString(), ProductId = _products.Skip(2).First().ProductId },
+                            new InAppBillingProduct { Name = _products.Skip(1).First().PackageSize.ToString(), ProductId = _products.Skip(1).First().ProductId },
+                            new InAppBillingProduct { Name = _products.Skip(2).First().PackageSize.ToString(), ProductId = _products.Skip(2).First().ProductId },
                         };
                     }
                     else
@@ -202,9 +202,9 @@ namespace com.cynelin.co.app.Activities
             {
                 HandleGettingProductsBillingException(ex);
             }
-            catch (Exception)
+            catch (System.Exception ex)
             {
-                // ignored
+                _logger.Value.LogException(ex);
             }
             finally
             {

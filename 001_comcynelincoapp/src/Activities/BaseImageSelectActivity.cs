@@ -34,7 +34,7 @@ namespace com.cynelin.co.app.Activities
         {
             try
             {
-                Stream inputStram = this.ContentResolver.OpenInputStream(fileUri);
+                using Stream inputStram = this.ContentResolver.OpenInputStream(fileUri);
 
                 if (compress)
                 {

@@ -82,10 +82,15 @@ public class FeedbackActivity : BaseAppCompatActivity
             SetResult(Result.Ok);
             Finish();
         }
+        catch (System.Exception ex)
+        {
+            // A failed send is logged and shown, and the screen stays open with what was typed.
+            _logger.Value.LogException(ex, true);
+        }
         finally
         {
             // Runs whether the send succeeds or throws, so the loading message never stays up
-            // after the await ends; an exception still leaves the method afterwards.
+            // after the await ends.
             this.HideLoadingMessage();
         }
     }

@@ -96,6 +96,8 @@ namespace com.cynelin.co.app.Activities
         protected override async void OnResume()
         {
             base.OnResume();
+            // Started before the billing await, so an OnPause during that await stops it.
+            _onboardingCarouselTimer.Start();
 
             // Billing info is loaded only until it succeeds once. After a
             // NoSubscriptionInPlayMarketException it is tried again on the next resume.
@@ -105,8 +107,6 @@ namespace com.cynelin.co.app.Activities
                 await InitBillingInfo();
                 this.HideLoadingMessage();
             }
-
-            _onboardingCarouselTimer.Start();
         }
 
         protected override void OnPause()

@@ -259,8 +259,7 @@ namespace com.cynelin.co.app.Activities
 
         /// <summary>
         /// The loading message is hidden in the finally block whether the link fetch or the share
-        /// sheet succeeds or throws. No catch is present, so an exception here escapes this async
-        /// void method.
+        /// sheet succeeds or throws; a failure is logged and shown.
         /// </summary>
         private async void InviteFriend()
         {
@@ -275,6 +274,10 @@ namespace com.cynelin.co.app.Activities
                 // Tracked once RequestAsync returns, whether or not the user actually chose a
                 // share target.
                 _analyticsService.TrackUserInvitationSent();
+            }
+            catch (Exception exc)
+            {
+                _logger.Value.LogException(exc, true);
             }
             finally
             {

@@ -94,6 +94,8 @@ namespace com.cynelin.co.app.Activities
                     }
                 }).ContinueWith(t =>
                 {
+                    if (t.IsFaulted)
+                        _logger.Value.LogException(t.Exception.GetBaseException(), true);
                     switch (result)
                     {
                         case RegistrationResult.Success:

@@ -82,12 +82,9 @@ namespace com.cynelin.co.app.Activities
                     _cbReportToEmail.Checked = _userSettings.SendReportToEmail;
                     _cbIgnoreTextInQuotes.Checked = _userSettings.DefaultIgnoreTextInQuotes;
 
-                    // The news box is disabled unless the user is LoggedIn, and then it keeps its
-                    // default instead of the stored value.
-                    if (_swSettingsSendMeNews.Enabled == true)
-                    {
-                        _swSettingsSendMeNews.Checked = _userSettings.SendMeNews;
-                    }
+                    // The news box is disabled unless the user is LoggedIn, but it always shows the
+                    // stored value, so closing the screen does not see a change there.
+                    _swSettingsSendMeNews.Checked = _userSettings.SendMeNews;
 
                     // The stored culture and language are turned into adapter positions; the
                     // adapters decide what happens when a value is not found.
@@ -98,14 +95,19 @@ namespace com.cynelin.co.app.Activities
                     _spTextLanguage.SetSelectedLanguage(_languagesAdapter[userLanguage]);
                 }
             }
+            catch (Exception ex)
+            {
+                _logger.Value.LogException(ex, true);
+            }
             finally
             {
                 this.HideLoadingMessage();
             }
 
-            // Set only after the first load attempt, even a failed one, so the item-click and save
-            // handlers ignore events fired while the saved values are being put into the controls.
-            _initialized = true;
+            // Set only after a load that returned settings, so the item-click and save handlers
+            // ignore events fired while the saved values are being put into the controls, and never
+            // run without settings.
+            _initialized = _userSettings != null;
         }
 
         private async Task SaveUserSettings()
@@ -131,10 +133,13 @@ namespace com.cynelin.co.app.Activities
             // any LanguageChanged extra.
             SetResult(Result.Ok, this.Intent);
 
-            // If the settings never loaded, there is nothing to compare with, and the activity is
-            // not closed here.
+            // If the settings never loaded, there is nothing to compare with or save, and the
+            // activity just closes.
             if (_userSettings == null)
+            {
+                base.Finish();
                 return;
+            }
 
             // Saves only when a control differs from the loaded value, so closing without changes
             // makes no service call.
@@ -154,6 +159,10 @@ namespace com.cynelin.co.app.Activities
 
                         _toastService.Value.ShowToastMessage(GetString(Resource.String.notify_settings_save_success), false);
                     }
+                    catch (Exception ex)
+                    {
+                        _logger.Value.LogException(ex, true);
+                    }
                     finally
                     {
                         this.HideLoadingMessage();
@@ -165,7 +174,7 @@ namespace com.cynelin.co.app.Activities
                 }
             }
             // Reached only after the awaited save, so the screen stays open until the save
-            // completes or throws.
+            // completes or fails.
             base.Finish();
         }        
 
@@ -189,17 +198,25 @@ namespace com.cynelin.co.app.Activities
         {
             _toastService.Value.ShowDeleteAccountConfirmation(async () =>
             {
-                this.ShowLoadingMessage();
+                try
+                {
+                    this.ShowLoadingMessage();
 
-                // The loading message is hidden only after the deactivate call returns; if that
-                // call throws, it stays on screen.
-                await _userService.DeactivateUser();
-                _analyticsService.TrackUserAccountDeleted();
+                    await _userService.DeactivateUser();
+                    _analyticsService.TrackUserAccountDeleted();
 
-                this.HideLoadingMessage();
-
-                Intent LoginActivity = new Intent(this, typeof(LoginActivity));
-                this.StartActivity(LoginActivity);
+                    Intent LoginActivity = new Intent(this, typeof(LoginActivity));
+                    this.StartActivity(LoginActivity);
+                }
+                catch (Exception ex)
+                {
+                    _logger.Value.LogException(ex, true);
+                }
+                finally
+                {
+                    // Hidden once the deactivate call returns or throws.
+                    this.HideLoadingMessage();
+                }
             });
         }
 

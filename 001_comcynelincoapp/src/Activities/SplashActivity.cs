@@ -137,7 +137,7 @@ namespace com.cynelin.co.app.Activities
                     if (targetActivity != null)
                     {
                         // Clears the task so the push target is not stacked over older screens.
-                        targetActivity.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
+                        targetActivity.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
                     }
                 }
 

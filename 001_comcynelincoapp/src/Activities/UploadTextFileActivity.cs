@@ -130,7 +130,7 @@ namespace com.cynelin.co.app.Activities
 
         /// <summary>
         /// This runs on every resume, so the file is read and pre-uploaded again each time. The
-        /// loading message shown here is hidden in InitFileValues.
+        /// loading message shown here is hidden in InitFileValues, or where opening the file fails.
         /// </summary>
         protected override async void OnPostResume()
         {
@@ -223,6 +223,7 @@ namespace com.cynelin.co.app.Activities
             catch (UnsupportedFileFormatException)
             {
                 _toastService.Value.ShowWarningMessage(_fileExtension + " files are not support by application. Use doc, docx, txt, pdf");
+                this.HideLoadingMessage();
 
                 return;
             }
@@ -233,7 +234,8 @@ namespace com.cynelin.co.app.Activities
                 _logger.Value.LogError("Unable to open file from the location: " + uri + " - " + ex, false);
 
                 _toastService.Value.ShowWarningMessage(error);
-                 
+                this.HideLoadingMessage();
+
                 return;
             }
 

@@ -44,12 +44,13 @@ namespace com.cynelin.co.app.Adapters
             var textView = view.FindViewById<TextView>(Android.Resource.Id.Text1);
             var secondTextView = view.FindViewById<TextView>(Android.Resource.Id.Text2);
 
-            // A null entry is a placeholder row shown as a dimmed prompt. Its second line is left
-            // unchanged, so a recycled view can keep an old English name.
+            // A null entry is a placeholder row shown as a dimmed prompt with an empty second line,
+            // so a recycled view keeps no old English name.
             if (_filteredItems[position] == null)
             {
                 textView.Alpha = 0.3f;
                 textView.Text = context.GetString(Resource.String.selectLanguage);
+                secondTextView.Text = string.Empty;
             }
             else
             {

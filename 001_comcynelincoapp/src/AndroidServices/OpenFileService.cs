@@ -254,6 +254,7 @@ namespace com.cynelin.co.app.AndroidServices
                 // Read as a 32-bit int.
                 fileSize = cursor.GetInt(sizeColumnIndex);
                 fileMimeType = _currentActivity.ContentResolver.GetType(fileUri);
+                cursor.Close();
             }
             else
             {

@@ -59,10 +59,10 @@ namespace com.cynelin.co.app.App
 
         private async void SendNotification(RemoteMessage messageObject)
         {
-            // The indexer throws if the payload lacks TargetActivity or NotificationType.
-            var targetActivityString = messageObject.Data["TargetActivity"];
+            // A payload without TargetActivity or NotificationType leaves that value null.
+            messageObject.Data.TryGetValue("TargetActivity", out var targetActivityString);
             var notification = messageObject.GetNotification();
-            var notificationTypeString = messageObject.Data["NotificationType"];
+            messageObject.Data.TryGetValue("NotificationType", out var notificationTypeString);
             DeviceNotificationTargetActivity targetActivity;
             DeviceNotificationType notificationType;
             // Missing or unparseable values fall back to a generic notification opening the main

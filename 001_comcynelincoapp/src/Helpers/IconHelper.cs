@@ -15,17 +15,17 @@ namespace com.cynelin.co.app.Helpers
             {
                 case FileType.Document:
                 {
-                    // EndsWith is case-sensitive and compares against the enum name, so the
-                    // extension must be cased like that name to match.
-                    if (extension.EndsWith(DocumentFormat.Doc.ToString()))
+                    // EndsWith compares against the enum name ignoring case, so "report.pdf" and
+                    // "REPORT.PDF" match alike.
+                    if (extension.EndsWith(DocumentFormat.Doc.ToString(), StringComparison.OrdinalIgnoreCase))
                     {
                         return Resource.Drawable.fileWord;
                     }
-                    if (extension.EndsWith(DocumentFormat.Pdf.ToString()) || extension.EndsWith(DocumentFormat.Rtf.ToString()))
+                    if (extension.EndsWith(DocumentFormat.Pdf.ToString(), StringComparison.OrdinalIgnoreCase) || extension.EndsWith(DocumentFormat.Rtf.ToString(), StringComparison.OrdinalIgnoreCase))
                     {
                         return Resource.Drawable.filePDF;
                     }
-                    if (extension.EndsWith(DocumentFormat.Odf.ToString()) || extension.EndsWith(DocumentFormat.Odt.ToString()))
+                    if (extension.EndsWith(DocumentFormat.Odf.ToString(), StringComparison.OrdinalIgnoreCase) || extension.EndsWith(DocumentFormat.Odt.ToString(), StringComparison.OrdinalIgnoreCase))
                     {
                         return Resource.Drawable.fileOpenDoc;
                     }

@@ -29,7 +29,8 @@ namespace AndroidHost
             || (a.Intent?.Flags & ActivityFlags.NoHistory) != 0;
 
         /// <summary>Starts the activity an intent names (it comes up, then the one below pauses and stops), or hands the
-        /// intent to another app. ClearTop first finishes the last activity of that class and all above it.</summary>
+        /// intent to another app. ClearTop first finishes the last activity of that class and all above it; NewTask with
+        /// ClearTask finishes every activity of the task.</summary>
         public static void Launch(Intent intent, Activity caller, int requestCode)
         {
             if (Host.Killed) return;
@@ -47,6 +48,8 @@ namespace AndroidHost
                     int i = Host.Stack.FindLastIndex(a => a.GetType() == intent.Target);
                     if (i >= 0) cleared = Host.Stack.Skip(i).ToList();
                 }
+            if ((intent.Flags & (ActivityFlags.NewTask | ActivityFlags.ClearTask)) == (ActivityFlags.NewTask | ActivityFlags.ClearTask))
+                lock (Host.Stack) cleared = Host.Stack.ToList();
             Activity activity;
             try { activity = (Activity)Activator.CreateInstance(intent.Target); }
             catch (Exception e)

@@ -66,14 +66,18 @@ namespace com.cynelin.co.app.Activities.Fragments
             base.OnViewCreated(view, savedInstanceState);
 
             var window = Dialog.Window;
-            var windowHeight = window.DecorView.Height;
-            window.SetGravity(GravityFlags.Top | GravityFlags.CenterHorizontal);
-            var windowAttributes = window.Attributes;
-            // The dialog is anchored at the top and placed one window height above the given Y, so
-            // it sits above the touched point. Example: Y 900 and height 300 give an offset of
-            // 600.
-            windowAttributes.Y = _positionY - windowHeight;
-            window.Attributes = windowAttributes;
+            // The decor view has its height only once it is laid out, so the dialog is placed then.
+            window.DecorView.Post(() =>
+            {
+                var windowHeight = window.DecorView.Height;
+                window.SetGravity(GravityFlags.Top | GravityFlags.CenterHorizontal);
+                var windowAttributes = window.Attributes;
+                // The dialog is anchored at the top and placed one window height above the given Y,
+                // so it sits above the touched point. Example: Y 900 and height 300 give an offset
+                // of 600.
+                windowAttributes.Y = _positionY - windowHeight;
+                window.Attributes = windowAttributes;
+            });
         }
 
         public void SetResult(PlagiarismResultItemDTO item)

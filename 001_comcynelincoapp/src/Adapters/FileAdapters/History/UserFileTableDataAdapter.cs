@@ -190,15 +190,19 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
 
         /// <summary>
         /// Replaces every row with the same id at its current position. A new upload date therefore
-        /// does not move the row to another day.
+        /// does not move the row to another day. Like the other writers, it changes _allItems under
+        /// the filter's lock, so a filter pass never copies a list that is being changed.
         /// </summary>
         public void UpdateItem(UserFile obj)
         {
-            foreach (var itemToUpdate in _allItems.OfType<HistoryTableItem>().ToList().Where(it => it.Id == obj.Id))
+            lock (UserFileFilter.filterLockObject)
             {
-                var index = _allItems.IndexOf(itemToUpdate);
-                _allItems[index] = new HistoryTableItem(obj);
+                foreach (var itemToUpdate in _allItems.OfType<HistoryTableItem>().ToList().Where(it => it.Id == obj.Id))
+                {
+                    var index = _allItems.IndexOf(itemToUpdate);
+                    _allItems[index] = new HistoryTableItem(obj);
                 }
+            }
 
             Filter.InvokeFilter(string.Empty);
         }
@@ -212,10 +216,13 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
             if (!_allItems.OfType<HistoryTableItem>().Any(it => it.Id == obj.Id))
             {
                 var newItem = new HistoryTableItem(obj);
-                if (!_allItems.Any(i => i.Type == TableItem.TableItemType.Separator && i.UploadDate.Date == newItem.UploadDate.Date))
-                    _allItems.Insert(0, new SeparatorTableItem(newItem.UploadDate.Date));
+                lock (UserFileFilter.filterLockObject)
+                {
+                    if (!_allItems.Any(i => i.Type == TableItem.TableItemType.Separator && i.UploadDate.Date == newItem.UploadDate.Date))
+                        _allItems.Insert(0, new SeparatorTableItem(newItem.UploadDate.Date));
 
-                _allItems.Insert(1, newItem);
+                    _allItems.Insert(1, newItem);
+                }
 
                 Filter.InvokeFilter(string.Empty);
             }
@@ -231,15 +238,18 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
 
             if (itemToRemove != null)
             {
-                var index = _allItems.IndexOf(itemToRemove);
-                _allItems.RemoveAt(index);
-
-                //Check if there are items with the same date
-                if (!_allItems.Any(i => i.Type == TableItem.TableItemType.Item && i.UploadDate.Date == itemToRemove.UploadDate.Date))
+                lock (UserFileFilter.filterLockObject)
                 {
-                    //Remove the header of the item
-                    var headerItem = _allItems.Single(i => i.Type == TableItem.TableItemType.Separator && i.UploadDate.Date == itemToRemove.UploadDate.Date);
-                    _allItems.Remove(headerItem);
+                    var index = _allItems.IndexOf(itemToRemove);
+                    _allItems.RemoveAt(index);
+
+                    //Check if there are items with the same date
+                    if (!_allItems.Any(i => i.Type == TableItem.TableItemType.Item && i.UploadDate.Date == itemToRemove.UploadDate.Date))
+                    {
+                        //Remove the header of the item
+                        var headerItem = _allItems.Single(i => i.Type == TableItem.TableItemType.Separator && i.UploadDate.Date == itemToRemove.UploadDate.Date);
+                        _allItems.Remove(headerItem);
+                    }
                 }
 
                 Filter.InvokeFilter(string.Empty);
@@ -259,7 +269,7 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
         }
 
         /// <summary>
-        /// Matches the icon by an extension suffix against the enum names, case-sensitively. Any
+        /// Matches the icon by an extension suffix against the enum names, ignoring case. Any
         /// other document extension gets the txt icon.
         /// </summary>
         private int GetIconIdFromStatus(HistoryTableItem item)
@@ -268,11 +278,11 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
             {
                 case FileType.Document:
                     
-                    if (item.Extension.EndsWith(DocumentFormat.PDF.ToString()))
+                    if (item.Extension.EndsWith(DocumentFormat.PDF.ToString(), StringComparison.OrdinalIgnoreCase))
                         return Resource.Drawable.historical_file_icon_pdf;
-                    else if (item.Extension.EndsWith(Cynelin.Shared.Domain.DocumentFormat.DOC.ToString()) || item.Extension.EndsWith(Cynelin.Shared.Domain.DocumentFormat.RTF.ToString()))
+                    else if (item.Extension.EndsWith(Cynelin.Shared.Domain.DocumentFormat.DOC.ToString(), StringComparison.OrdinalIgnoreCase) || item.Extension.EndsWith(Cynelin.Shared.Domain.DocumentFormat.RTF.ToString(), StringComparison.OrdinalIgnoreCase))
                         return Resource.Drawable.historical_file_icon_doc;
-                    else if (item.Extension.EndsWith(Cynelin.Shared.Domain.DocumentFormat.PPT.ToString()) || item.Extension.EndsWith(Cynelin.Shared.Domain.DocumentFormat.PPTX.ToString()))
+                    else if (item.Extension.EndsWith(Cynelin.Shared.Domain.DocumentFormat.PPT.ToString(), StringComparison.OrdinalIgnoreCase) || item.Extension.EndsWith(Cynelin.Shared.Domain.DocumentFormat.PPTX.ToString(), StringComparison.OrdinalIgnoreCase))
                         return Resource.Drawable.historical_file_icon_ppt;
                     else
                         return Resource.Drawable.historical_file_icon_txt;
@@ -293,7 +303,7 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
         private class UserFileFilter : Filter
         {
 
-            static readonly object filterLockObject = new object();
+            internal static readonly object filterLockObject = new object();
 
             readonly UserFileTableDataAdapter _adapter;
 
@@ -306,7 +316,8 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
 
 
             /// <summary>
-            /// Runs on a background thread, and the lock covers reading _allItems. With ShowAll
+            /// Runs on a background thread, and the lock, which the adapter's writers also take,
+            /// covers reading _allItems. With ShowAll
             /// off, all separators are kept but only Complete files pass.
             /// </summary>
             protected override FilterResults PerformFiltering(ICharSequence constraint)

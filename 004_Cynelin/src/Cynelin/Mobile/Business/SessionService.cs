@@ -103,20 +103,23 @@ namespace Cynelin.Mobile.Business
                         return LoginStatus.NotAuthenticated;
 
                     await AuthorizeUserByToken();
+                    // The sign-in by token stores the status the server gave, so it is read again.
+                    currentUser = await _userRepository.GetMySelfAsync();
                 }
             }
             catch (Exception e)
             {
-                if (e.InnerException != null)
+                // Connection failures that arrive wrapped as the inner exception raise a toast.
+                // Every other failure is logged, and the method still returns a status.
+                if (e.InnerException != null
+                    && (e.InnerException.GetType() == typeof(NetworkFailureException)
+                        || e.InnerException.GetType() == typeof(WebException)))
                 {
-                    // Only connection failures that arrive wrapped as the inner exception raise a
-                    // toast. Every other failure is swallowed here, and the method still returns a
-                    // status.
-                    if (e.InnerException.GetType() == typeof(NetworkFailureException)
-                        || e.InnerException.GetType() == typeof(WebException))
-                    {
-                        _toastService.ShowConnectionErrorMessage();
-                    }
+                    _toastService.ShowConnectionErrorMessage();
+                }
+                else
+                {
+                    _logger.LogException(e, false);
                 }
             }
             finally

@@ -320,7 +320,8 @@ namespace Cynelin.Mobile.Business
 
         /// <summary>
         /// Deletion is marked locally before the server call so a concurrent status check or sync
-        /// skips the row. The local row is then removed whatever the server returns.
+        /// skips the row. The local row is then removed whatever the server returns; when the call
+        /// fails, the mark is taken back and the error passed on.
         /// </summary>
         public async Task<bool> DeleteFile(Guid fileId)
         {
@@ -331,7 +332,17 @@ namespace Cynelin.Mobile.Business
             var file = await _userFileRepository.Value.GetByIdAsync(fileId);
             file.IsBeingDeleted = true;
             await _userFileRepository.Value.UpdateAsync(file);
-            var result = await _fileApiClient.Value.DeleteUserFile(SessionService.CurrentUser.Token, fileId);
+            bool result;
+            try
+            {
+                result = await _fileApiClient.Value.DeleteUserFile(SessionService.CurrentUser.Token, fileId);
+            }
+            catch
+            {
+                file.IsBeingDeleted = false;
+                await _userFileRepository.Value.UpdateAsync(file);
+                throw;
+            }
 
             await _userFileRepository.Value.DeleteAsync(file);
 
@@ -571,15 +582,33 @@ namespace Cynelin.Mobile.Business
                                                    // Both retry choices upload the same bytes again
                                                    // without a credits limit. The retry result is
                                                    // assigned after this method has already returned
-                                                   // the first response, so callers do not see it.
-                                                   response = await RunUploadFile(fileType, fileName, extension, mimeType, fileStream, 
-                                                       currentUserToken, currentUser, language, ignoreTextInQuotes, callback, pageNumbers);
+                                                   // the first response, so callers do not see it. A
+                                                   // failed retry is logged and the callback gets null,
+                                                   // as in UploadNewFile.
+                                                   try
+                                                   {
+                                                       response = await RunUploadFile(fileType, fileName, extension, mimeType, fileStream, 
+                                                           currentUserToken, currentUser, language, ignoreTextInQuotes, callback, pageNumbers);
+                                                   }
+                                                   catch (Exception e)
+                                                   {
+                                                       _logger.Value.LogException(e, true);
+                                                       callback.Invoke(null);
+                                                   }
                                                }, 
                                                () => callback.Invoke(null), 
                                                async () =>
                                                {
-                                                   response = await RunUploadFile(fileType, fileName, extension, mimeType, fileStream, 
-                                                       currentUserToken, currentUser, language, ignoreTextInQuotes, callback, pageNumbers);
+                                                   try
+                                                   {
+                                                       response = await RunUploadFile(fileType, fileName, extension, mimeType, fileStream, 
+                                                           currentUserToken, currentUser, language, ignoreTextInQuotes, callback, pageNumbers);
+                                                   }
+                                                   catch (Exception e)
+                                                   {
+                                                       _logger.Value.LogException(e, true);
+                                                       callback.Invoke(null);
+                                                   }
                                                });
                             break;
                         case FileValidationResponseStatus.OtherError:

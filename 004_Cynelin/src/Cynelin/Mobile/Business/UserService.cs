@@ -282,9 +282,12 @@ namespace Cynelin.Mobile.Business
             // A null password is sent here, so only the title fields change while the other
             // profile values are resent as cached.
             var dtoResult = await _userInfoClient.SaveUserProfile(currentUser.Token, new UserSaveProfileDTO(currentUser.Name, customTitle, currentUser.Email, null, titleKind, currentUser.USN, currentUser.InstitutionName, currentUser.ShowEducationInfoInReport));
-            // The local user is not stored here, and the title is tracked whatever the server
-            // result is.
-            _analyticsService.Value.SetUserTitle(titleKind.ToString());
+            // The local user is stored and the title tracked only when the server saved it.
+            if (dtoResult.Result == UpdateProfileResult.Success)
+            {
+                _analyticsService.Value.SetUserTitle(titleKind.ToString());
+                _userRepository.Update(currentUser);
+            }
             return dtoResult.Result == UpdateProfileResult.Success;
         }
 

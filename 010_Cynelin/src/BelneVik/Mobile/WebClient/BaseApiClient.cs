@@ -105,8 +105,8 @@ namespace BelneVik.Mobile.WebClient
         }
         
         /// <summary>
-        /// This goes through the form-encoded overload, which does not check the status, so an
-        /// error body is parsed as if it were a result.
+        /// This goes through the form-encoded overload, which, like the others, throws on an error
+        /// status before parsing.
         /// </summary>
         protected async Task<JArray> PostRequestResultArrayAsync(HttpClient httpclient,
             IDictionary<string, string> postData,
@@ -151,12 +151,14 @@ namespace BelneVik.Mobile.WebClient
             }
 
             var url = $"{_serverApiPath}/{apiCommand}";
-            // The dictionary is sent form-encoded, not as JSON, and the response status is not
-            // checked before parsing.
+            // The dictionary is sent form-encoded, not as JSON. A non-success status throws here,
+            // so error bodies are never parsed as results.
             var content = new FormUrlEncodedContent(postData);
+            var response = await client.PostAsync(url, content);
+            CheckResultStatus(response);
             // The response message itself is never disposed. Only its content stream is disposed,
             // by the using block.
-            using (var stream = await (await client.PostAsync(url, content)).Content.ReadAsStreamAsync())
+            using (var stream = await response.Content.ReadAsStreamAsync())
             {
                 return GetJSONObjectFromResponse(stream);
             }
@@ -420,11 +422,10 @@ namespace BelneVik.Mobile.WebClient
 
         protected static MultipartFormDataContent PrepareMultipartFormDataContent(string fileName, Stream imageStream)
         {
-            // The whole stream is read into memory. One Read call may return fewer bytes than the
-            // length, and its count is not checked.
+            // The whole stream is read into memory, reading until the buffer is full.
             var memoryStream = new byte[imageStream.Length];
             imageStream.Position = 0;
-            imageStream.Read(memoryStream, 0, memoryStream.Length);
+            imageStream.ReadExactly(memoryStream, 0, memoryStream.Length);
             return PrepareMultipartFormDataContent(fileName, memoryStream);
         }
 

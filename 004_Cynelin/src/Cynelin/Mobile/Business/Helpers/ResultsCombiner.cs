@@ -11,7 +11,7 @@ namespace Cynelin.Mobile.Business.Helpers
         public static int GetLengthOfPiece(PlagiarismResultItemDTO currentItem, int textLength)
         {
             int length;
-            if (currentItem.OriginalTextOffSet + currentItem.OriginalTextLength + 1 < textLength)
+            if (currentItem.OriginalTextOffSet + currentItem.OriginalTextLength + 1 <= textLength)
             {
                 length = currentItem.OriginalTextLength + 1; //1 - is a sentence separator
             }
@@ -50,9 +50,12 @@ namespace Cynelin.Mobile.Business.Helpers
             string nonPlagiarisedText = null;
             if (nextResultItem.OriginalTextOffSet - start > 3)
             {
-                // The search starts 20 characters after the piece so that at least that much
-                // following text is included. It returns -1 when no separator is found.
-                lastSentenceSeparatorIndex = textContent.IndexOfAny(SentenceCharsSeparators, start + 20); //min 20 symbols
+                // The search starts 20 characters after the piece, or at the text's end when fewer
+                // are left, so that at least that much following text is included. Without a
+                // separator the rest of the text is taken.
+                lastSentenceSeparatorIndex = textContent.IndexOfAny(SentenceCharsSeparators, System.Math.Min(start + 20, textContent.Length)); //min 20 symbols
+                if (lastSentenceSeparatorIndex < 0)
+                    lastSentenceSeparatorIndex = textContent.Length - 1;
                 nonPlagiarisedText = textContent.Substring(start + 1, lastSentenceSeparatorIndex.Value - start);
             }
 

@@ -85,16 +85,18 @@ namespace Cynelin.Mobile.Domain.Data
 
         public int InsertOrReplace(T entity)
         {
-            // An insert-or-replace over an existing row resets CreatedOn as well, so the original
-            // creation time is lost.
-            entity.CreatedOn = DateTime.Now;
+            // CreatedOn is stamped only on an entity that has none, so an insert-or-replace of a
+            // stored entity keeps its original creation time.
+            if (entity.CreatedOn == default(DateTime))
+                entity.CreatedOn = DateTime.Now;
             entity.UpdatedOn = DateTime.Now;
             return SqlConnection.InsertOrReplaceAsync(entity).Result;
         }
 
         public async Task<int> InsertOrReplaceAsync(T entity)
         {
-            entity.CreatedOn = DateTime.Now;
+            if (entity.CreatedOn == default(DateTime))
+                entity.CreatedOn = DateTime.Now;
             entity.UpdatedOn = DateTime.Now;
             return await SqlConnection.InsertOrReplaceAsync(entity);
         }
