@@ -577,39 +577,14 @@ namespace Cynelin.Mobile.Business
                         case FileValidationResponseStatus.SizeLimitError:
                             var size = (int) Math.Ceiling((double) response.FileLength / response.AllowedLength);
                             _toastService.Value.ShowFileContentLimitDialog(size, 
-                                               async () =>
-                                               {
-                                                   // Both retry choices upload the same bytes again
-                                                   // without a credits limit. The retry result is
-                                                   // assigned after this method has already returned
-                                                   // the first response, so callers do not see it. A
-                                                   // failed retry is logged and the callback gets null,
-                                                   // as in UploadNewFile.
-                                                   try
-                                                   {
-                                                       response = await RunUploadFile(fileType, fileName, extension, mimeType, fileStream, 
-                                                           currentUserToken, currentUser, language, ignoreTextInQuotes, callback, pageNumbers);
-                                                   }
-                                                   catch (Exception e)
-                                                   {
-                                                       _logger.Value.LogException(e, true);
-                                                       callback.Invoke(null);
-                                                   }
-                                               }, 
+                                               // Both retry choices upload the same bytes again
+                                               // without a credits limit through UploadNewFile, which
+                                               // logs a failed retry and gives the callback null.
+                                               async () => await UploadNewFile(fileType, fileName, extension, mimeType, fileStream,
+                                                   language, ignoreTextInQuotes, callback, pageNumbers), 
                                                () => callback.Invoke(null), 
-                                               async () =>
-                                               {
-                                                   try
-                                                   {
-                                                       response = await RunUploadFile(fileType, fileName, extension, mimeType, fileStream, 
-                                                           currentUserToken, currentUser, language, ignoreTextInQuotes, callback, pageNumbers);
-                                                   }
-                                                   catch (Exception e)
-                                                   {
-                                                       _logger.Value.LogException(e, true);
-                                                       callback.Invoke(null);
-                                                   }
-                                               });
+                                               async () => await UploadNewFile(fileType, fileName, extension, mimeType, fileStream,
+                                                   language, ignoreTextInQuotes, callback, pageNumbers));
                             break;
                         case FileValidationResponseStatus.OtherError:
                             _toastService.Value.ShowFileUploadErrorMessage();
