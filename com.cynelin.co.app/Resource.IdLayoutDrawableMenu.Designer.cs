@@ -1,5 +1,5 @@
-// Resource ids of the app's resources in Resources/ that the first commit's designer pieces lack: Id, Layout,
-// Drawable, Color, Menu and the missing String names, numbered in the 0x7f ranges of their kinds.
+// Written for the build: the ids of the app's resources in Resources/ that the other designer pieces do not hold: Id,
+// Layout, Drawable, Color, Menu and further String names, numbered in the 0x7f ranges of their kinds.
 #pragma warning disable 1591
 
 namespace com.cynelin.co.app {
