@@ -1,4 +1,4 @@
-// Missing app screen: the details of one checked file, its sources and what can be done with it.
+// Written for the build: the details of one checked file, its sources and what can be done with it.
 using System;
 using System.Threading.Tasks;
 using Android.App;

@@ -1,4 +1,4 @@
-// Missing app screen: the main screen with the credits left, the history of checked files and the ways to start a check.
+// Written for the build: the main screen with the credits left, the history of checked files and the ways to start a check.
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,4 +1,4 @@
-// Missing app screen: asks the server to send a password recovery mail.
+// Written for the build: asks the server to send a password recovery mail.
 using System;
 using Android.App;
 using Android.Content.PM;

@@ -1,4 +1,4 @@
-// Missing app screen: the user's profile, photo and log out.
+// Written for the build: the user's profile, photo and log out.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Missing app class: shows and hides an activity's loading message through the toast service.
+// Written for the build: shows and hides an activity's loading message through the toast service.
 using System;
 using Android.App;
 using BelneVik.Mobile.Infrastructure;

@@ -1,4 +1,4 @@
-// Missing app class: what the shared code asks of the device.
+// Written for the build: what the shared code asks of the device.
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Threading.Tasks;

@@ -1,4 +1,4 @@
-// Missing app class: compresses a photo before upload by re-encoding it as JPEG.
+// Written for the build: compresses a photo before upload by re-encoding it as JPEG.
 using System.IO;
 using Android.Graphics;
 using Cynelin.Mobile.Business.Interfaces;

@@ -1,4 +1,4 @@
-// Missing app class: polls the file statuses on a timer while it is started.
+// Written for the build: polls the file statuses on a timer while it is started.
 using System.Timers;
 using Cynelin.Mobile.Business.Interfaces;
 using Cynelin.Mobile.Business.Interfaces.PlatformSpecific;

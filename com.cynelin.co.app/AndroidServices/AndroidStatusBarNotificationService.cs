@@ -1,4 +1,4 @@
-// Missing app class: status bar notifications whose tap opens SplashActivity, which routes by the extras.
+// Written for the build: status bar notifications whose tap opens SplashActivity, which routes by the extras.
 using Android.App;
 using Android.Content;
 using AndroidX.Core.App;

@@ -1,4 +1,4 @@
-// Missing app class: a web view client that reports when a page has finished loading.
+// Written for the build: a web view client that reports when a page has finished loading.
 using System;
 using Android.Webkit;
 

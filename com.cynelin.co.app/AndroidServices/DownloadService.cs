@@ -1,4 +1,4 @@
-// Missing app class: downloads a report or file into the device's downloads through DownloadManager.
+// Written for the build: downloads a report or file into the device's downloads through DownloadManager.
 using System.IO;
 using Android.App;
 using Android.Content;

@@ -1,4 +1,4 @@
-// Missing app class: the app's interface language, kept in its shared preferences.
+// Written for the build: the app's interface language, kept in its shared preferences.
 using Android.Content;
 using Android.Content.Res;
 using Java.Util;

@@ -1,4 +1,4 @@
-// Missing app class: field validation when editing ends, and the soft keyboard.
+// Written for the build: field validation when editing ends, and the soft keyboard.
 using System;
 using Android.Content;
 using Android.Views;
