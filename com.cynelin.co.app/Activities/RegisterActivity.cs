@@ -133,8 +133,8 @@ namespace com.cynelin.co.app.Activities
 
         private void GoToLoginActivity()
         {
-            Intent registerIntent = new Intent(Application.Context, typeof(LoginActivity));
-            StartActivity(registerIntent);
+            Intent loginIntent = new Intent(Application.Context, typeof(LoginActivity));
+            StartActivity(loginIntent);
         }
 
         #region Validation
@@ -170,7 +170,7 @@ namespace com.cynelin.co.app.Activities
                     _layoutPasswordComplexity.Visibility = ViewStates.Visible;
                     _tvPasswordComplexity.Text = GetString(Resource.String.password_strength_4);
                     // The emoji is added only from API 24 upward.
-                    if ((int)Build.VERSION.SdkInt >= 24)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
                         _tvPasswordComplexity.Text += " 🤔";
                     break;
                 case PasswordScore.Medium:
@@ -192,7 +192,7 @@ namespace com.cynelin.co.app.Activities
             // The progress value is the numeric value of the score enum, so the bar's maximum in
             // the layout has to match that enum's range. SetProgress with animation needs API 24;
             // older versions set the value directly.
-            if ((int)Build.VERSION.SdkInt >= 24)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
                 _progressPasswordComplexity.SetProgress((int)score, true);
             else
                 _progressPasswordComplexity.Progress = (int)score;

@@ -230,7 +230,7 @@ namespace com.cynelin.co.app.Activities
                 creditsCount += 3;
             }
 
-            if (!string.IsNullOrEmpty(_surveyTxtWhatYouAdd.Text) && _surveyTxtWhatYouAdd.Text.Length >= 100)
+            if (!string.IsNullOrEmpty(_surveyTxtWhatYouAdd.Text) && _surveyTxtWhatYouAdd.Text.Length >= MinStoryLength)
             {
                 creditsCount += 3;
             }

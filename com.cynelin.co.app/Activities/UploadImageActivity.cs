@@ -153,7 +153,7 @@ namespace com.cynelin.co.app.Activities
                     return;
                 }
                 //check if the file size does not exceed the limit
-                if (_fileSize > 20971520)
+                if (_fileSize > Cynelin.Mobile.Infrastructure.Settings.ImageAllowedSize)
                 {
                     return;
                 }

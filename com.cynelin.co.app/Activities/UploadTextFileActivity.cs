@@ -63,7 +63,7 @@ namespace com.cynelin.co.app.Activities
 
         private LanguagesListAdapter _languagesAdapter;
 
-        private TextView _btnUploadTextFileContentLengthDisclaimer;
+        private TextView _tvUploadTextFileContentLengthDisclaimer;
 
         private RadioButton _radioSelectAllPages;
         private RadioButton _radioSelectSpecificPages;
@@ -123,9 +123,9 @@ namespace com.cynelin.co.app.Activities
             _radioGroupPages = FindViewById<RadioGroup>(Resource.Id.UploadTextFile_RbGroupPagesOptions);
             _radioGroupPages.CheckedChange += (sender, args) => HandleModeChange(args.CheckedId);
 
-            _btnUploadTextFileContentLengthDisclaimer = FindViewById<TextView>(Resource.Id.upload_text_file_disclaimer);
+            _tvUploadTextFileContentLengthDisclaimer = FindViewById<TextView>(Resource.Id.upload_text_file_disclaimer);
             // Fills the placeholder in the layout's disclaimer text with 2000.
-            _btnUploadTextFileContentLengthDisclaimer.Text = string.Format(_btnUploadTextFileContentLengthDisclaimer.Text, 2000d);
+            _tvUploadTextFileContentLengthDisclaimer.Text = string.Format(_tvUploadTextFileContentLengthDisclaimer.Text, Settings.DocumentSplitSymbolsCount);
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace com.cynelin.co.app.Activities
                     return;
 
                 // Files over 10 MB (10 × 1024 × 1024 = 10485760 bytes) are silently not submitted.
-                if (_fileSize > 10485760d)
+                if (_fileSize > Settings.DocumentAllowedSize)
                     return;
 
                 var ignoreTextInQuotes = _cbUploadDocumentIgnoreTextInQuotes.Checked;

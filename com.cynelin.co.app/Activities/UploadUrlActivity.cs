@@ -61,7 +61,7 @@ namespace com.cynelin.co.app.Activities
             _txtFileName = FindViewById<EditText>(Resource.Id.UploadUrlActivity_txt_filename);
             // The disclaimer resource holds a format placeholder that is filled with the number
             // 2000 once, when the screen is created.
-            _tvUploadUrlDisclaimer.Text = string.Format(_tvUploadUrlDisclaimer.Text, 2000d);
+            _tvUploadUrlDisclaimer.Text = string.Format(_tvUploadUrlDisclaimer.Text, Cynelin.Mobile.Infrastructure.Settings.DocumentSplitSymbolsCount);
         }
 
         protected override async void OnResume()
@@ -73,7 +73,7 @@ namespace com.cynelin.co.app.Activities
 
         private async Task InitializeView()
         {
-            var settings = await _userService.GetUserSettings(false);
+            await _userService.GetUserSettings(false);
 
             // The button is enabled without validating; checks run only when it is tapped.
             _btnUpload.Enabled = true;

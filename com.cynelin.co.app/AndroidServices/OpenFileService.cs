@@ -12,6 +12,7 @@ using Android.Provider;
 using AndroidX.Core.Content;
 using Xamarin.Essentials;
 using com.cynelin.co.app.Activities;
+using com.cynelin.co.app.App;
 using Google.Android.Material.Snackbar;
 using BelneVik.Mobile.Infrastructure;
 using Cynelin.Mobile.Business.Interfaces;
@@ -192,7 +193,7 @@ namespace com.cynelin.co.app.AndroidServices
             // read clears it.
             TempCache.MediaFile = fileStream;
 
-            _currentActivity.StartActivityForResult(uploadItemIntent, 1100);
+            _currentActivity.StartActivityForResult(uploadItemIntent, ActivityResultCodes.ACTIVITY_UPLOAD_IMAGE);
         }
 
         /// <summary>
