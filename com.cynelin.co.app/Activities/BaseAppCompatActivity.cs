@@ -103,9 +103,7 @@ namespace com.cynelin.co.app.Activities
                         string resourceName = splittedTitle[1];
 
                         var prop = typeof(Resource.String).GetField(resourceName, BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy);
-                        int k = (int)prop.GetValue(this);
-
-                        return base.GetString(k);
+                        return base.GetString((int)prop.GetValue(this));
                     }
                 }
             }

@@ -44,9 +44,7 @@ namespace com.cynelin.co.app.Activities
 
             webView.LoadUrl(url);
 
-            string deviceVersion = _deviceFeature.GetApplicationVersion();
-
-            version.Text = deviceVersion;
+            version.Text = _deviceFeature.GetApplicationVersion();
         }
     }
 }

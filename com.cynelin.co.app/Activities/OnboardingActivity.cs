@@ -182,8 +182,7 @@ namespace com.cynelin.co.app.Activities
 
         private void BtnOnboardingGoLoginOnClick(object sender, EventArgs e)
         {
-            var activityType = typeof(LoginActivity);
-            var intent = new Intent(Android.App.Application.Context, activityType);
+            var intent = new Intent(Android.App.Application.Context, typeof(LoginActivity));
             StartActivity(intent);
         }
 

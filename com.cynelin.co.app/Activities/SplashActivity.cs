@@ -40,14 +40,14 @@ namespace com.cynelin.co.app.Activities
         protected override void OnCreate(Bundle savedInstanceState)
         {
             SplashScreen splashScreen = null;
-            if (OperatingSystem.IsAndroidVersionAtLeast(Convert.ToInt32(Build.VERSION_CODES.S)))
+            if (OperatingSystem.IsAndroidVersionAtLeast(Build.VERSION_CODES.S))
             {
                 splashScreen = SplashScreen.InstallSplashScreen(this);
             }
 
             base.OnCreate(savedInstanceState); // Must call on-create base implementation
 
-            if (OperatingSystem.IsAndroidVersionAtLeast(Convert.ToInt32(Build.VERSION_CODES.S)))
+            if (OperatingSystem.IsAndroidVersionAtLeast(Build.VERSION_CODES.S))
             {
                 splashScreen.SetKeepOnScreenCondition(this);
             }
@@ -97,14 +97,14 @@ namespace com.cynelin.co.app.Activities
                 if (!string.IsNullOrEmpty(targetActivityValue) || !string.IsNullOrEmpty(notificationTypeValue))
                 {
                     App.CynelinFirebaseMessagingService.InitializePushData(targetActivityValue, notificationTypeValue,
-                        out var targetActivity2,
+                        out var notificationTarget,
                         out var notificationType);
 
                     switch (notificationType)
                     {
                         case DeviceNotificationType.PurchaseMoreExpired:
                         case DeviceNotificationType.PurchaseMoreCreditsLeft:
-                            if (targetActivity2 == DeviceNotificationTargetActivity.ManageSubscriptions)
+                            if (notificationTarget == DeviceNotificationTargetActivity.ManageSubscriptions)
                             {
                                 targetActivity = new Intent(this, typeof(RegisterActivity));
                             }
@@ -121,11 +121,11 @@ namespace com.cynelin.co.app.Activities
                             targetActivity.PutExtra("FileId", fileId);
                             break;
                         case DeviceNotificationType.AlertsReminder:
-                            if (targetActivity2 == DeviceNotificationTargetActivity.PurchaseChecks)
+                            if (notificationTarget == DeviceNotificationTargetActivity.PurchaseChecks)
                             {
                                 targetActivity = new Intent(this, typeof(PurchaseMoreChecksActivity));
                             }
-                            else if (targetActivity2 == DeviceNotificationTargetActivity.ProfileActivity)
+                            else if (notificationTarget == DeviceNotificationTargetActivity.ProfileActivity)
                             {
                                 targetActivity = new Intent(this, typeof(ProfileActivity));
                             }

@@ -35,35 +35,26 @@ namespace com.cynelin.co.app.Adapters
             if (percentage < 50)
             {
                 coefR = (redHighEnd - redHighStart) / 100d;
-                var R1 = coefR * (double)percentage;
-                var R2 = 2 * R1;
-                toneR = (float)R2;
+                toneR = (float)(2 * (coefR * (double)percentage));
 
                 coefG = (greenHighEnd - greenHighStart) / 100d;
-                var G1 = coefG * (double)percentage;
-                var G2 = 2 * G1;
-                toneG = (float)G2;
+                toneG = (float)(2 * (coefG * (double)percentage));
 
                 coefB = (blueHighEnd - blueHighStart) / 100d;
-                var B1 = coefB * (double)percentage;
-                var B2 = 2 * B1;
-                toneB = (float)B2;
+                toneB = (float)(2 * (coefB * (double)percentage));
 
                 return Color.HSVToColor(new float[] { (redHighEnd - toneR), (greenHighEnd - toneG), (blueHighEnd - toneB) });
             }
 
             // At 50 the hue is 45.1 - 50 * 0.451 ≈ 22.55. At 100 it falls to about 0.001.
             coefR = (redHighStart - redLowStart) / 100d;
-            var temp = coefR * (double?)percentage;
-            toneR = (float)temp;
+            toneR = (float)(coefR * percentage);
 
             coefG = (greenHighStart - greenLowStart) / 100d;
-            temp = coefG * (double?)percentage;
-            toneG = (float)temp;
+            toneG = (float)(coefG * percentage);
 
             coefB = (blueHighStart - blueLowStart) / 100d;
-            temp = coefB * (double?)percentage;
-            toneB = (float)temp;
+            toneB = (float)(coefB * percentage);
 
             return Color.HSVToColor(new float[] { (redHighStart - toneR), (greenHighStart - toneG), (blueHighStart - toneB) });
         }

@@ -66,7 +66,7 @@ namespace com.cynelin.co.app.AndroidServices
             }
 
             if (string.IsNullOrEmpty(message))
-                message = ((Android.Content.Context)CrossCurrentActivity.Current.Activity).GetString(Resource.String.LoadingTitle);
+                message = CrossCurrentActivity.Current.Activity.GetString(Resource.String.LoadingTitle);
             // The anchor is also the dialog's context; an anchor that is not a Context gives null
             // here.
             ProgressDialog progress = ProgressDialog.Show(anchor as Context, "", message, true);
@@ -75,14 +75,14 @@ namespace com.cynelin.co.app.AndroidServices
             //Можем отменить если делегат на отмену был передан
             if (onCancel != null)
             {
-                ((Dialog)progress).SetCancelable(true);
-                ((Dialog)progress).CancelEvent += (sender, args) => onCancel();
+                progress.SetCancelable(true);
+                progress.CancelEvent += (sender, args) => onCancel();
             }
 
             // The dialog is added only after it is built, so a failure in Show leaves no key
             // behind for this anchor.
             progressDialogs.Add(anchor, progress);
-            ((Dialog)progress).Show();
+            progress.Show();
             
         }
 
@@ -132,7 +132,7 @@ namespace com.cynelin.co.app.AndroidServices
         public void ShowGenericErrorMessage()
         {
             GlobalContext.Container.Resolve<IUIThreadInvoker>().InvokeOnUIThread(()=>{
-                string errorMessage = ((Context)CrossCurrentActivity.Current.Activity).GetString(Resource.String.error_generic);
+                string errorMessage = CrossCurrentActivity.Current.Activity.GetString(Resource.String.error_generic);
                 Toast.MakeText(CrossCurrentActivity.Current.Activity, errorMessage, ToastLength.Long).Show();
             });
         }
@@ -140,7 +140,7 @@ namespace com.cynelin.co.app.AndroidServices
         public void ShowConnectionErrorMessage()
         {
             GlobalContext.Container.Resolve<IUIThreadInvoker>().InvokeOnUIThread(()=>{
-                string errorMessage = ((Context)CrossCurrentActivity.Current.Activity).GetString(Resource.String.error_connectionerror);
+                string errorMessage = CrossCurrentActivity.Current.Activity.GetString(Resource.String.error_connectionerror);
                 // ShowErrorMessage queues its own screen-thread call, so this toast appears one
                 // hop later than the string lookup.
                 this.ShowErrorMessage(errorMessage);
@@ -150,7 +150,7 @@ namespace com.cynelin.co.app.AndroidServices
         public void ShowFileContentLimitError(int fileLength, int allowedLength)
         {
             GlobalContext.Container.Resolve<IUIThreadInvoker>().InvokeOnUIThread(()=>{
-                string message = ((Context)CrossCurrentActivity.Current.Activity).GetString(Resource.String.error_filecontentlimit);
+                string message = CrossCurrentActivity.Current.Activity.GetString(Resource.String.error_filecontentlimit);
                 // The resource text is expected to hold {0} for the file length and {1} for the
                 // allowed length.
                 this.ShowErrorMessage(string.Format(message, fileLength, allowedLength)); 
@@ -160,7 +160,7 @@ namespace com.cynelin.co.app.AndroidServices
         public void ShowNoUserWithSuchEmailError()
         {
             GlobalContext.Container.Resolve<IUIThreadInvoker>().InvokeOnUIThread(()=>{
-                string errorMessage = ((Context)CrossCurrentActivity.Current.Activity).GetString(Resource.String.error_nouserwithsuchemail);
+                string errorMessage = CrossCurrentActivity.Current.Activity.GetString(Resource.String.error_nouserwithsuchemail);
                 this.ShowErrorMessage(errorMessage);
             });
             
@@ -172,13 +172,13 @@ namespace com.cynelin.co.app.AndroidServices
         /// </summary>
         public void ShowRetryFailByOverdueMessage()
         {
-            string message = ((Context)CrossCurrentActivity.Current.Activity).GetString(Resource.String.error_overdueretry);
+            string message = CrossCurrentActivity.Current.Activity.GetString(Resource.String.error_overdueretry);
             this.ShowToastMessage(message, true);
         }
 
         public void ShowRetryOverdueSuccessMessage()
         {
-            string message = ((Context)CrossCurrentActivity.Current.Activity).GetString(Resource.String.progress_retrySuccess);
+            string message = CrossCurrentActivity.Current.Activity.GetString(Resource.String.progress_retrySuccess);
             this.ShowToastMessage(message, true);
         }
 
@@ -199,11 +199,11 @@ namespace com.cynelin.co.app.AndroidServices
                 }
                 if (string.IsNullOrEmpty(yesCaption))
                 {
-                    yesCaption = ((Context)activityContext).GetString(Resource.String.yes);
+                    yesCaption = activityContext.GetString(Resource.String.yes);
                 }
                 if (string.IsNullOrEmpty(noCaption))
                 {
-                    noCaption = ((Context)activityContext).GetString(Resource.String.no);
+                    noCaption = activityContext.GetString(Resource.String.no);
                 }
 
                 var alertBuilder = new Android.App.AlertDialog.Builder(activityContext);
@@ -227,7 +227,7 @@ namespace com.cynelin.co.app.AndroidServices
                     // keeps high-alpha values such as 0xFF336699 from failing as an overflow.
                     Android.Graphics.Color color = new Android.Graphics.Color
                     (
-                        unchecked((int)(((Context)activityContext).Resources.GetColor(Resource.Color.theme_color_saturated)))
+                        unchecked((int)(activityContext.Resources.GetColor(Resource.Color.theme_color_saturated)))
                     );
 
                     var btnPositive = dialog.GetButton((int)DialogButtonType.Positive);
@@ -252,10 +252,10 @@ namespace com.cynelin.co.app.AndroidServices
             {
                 Activity activityContext = CrossCurrentActivity.Current.Activity;
                 // The title text takes filesCount as {0}.
-                string message = string.Format(((Context)activityContext).GetString(Resource.String.filecontentlimitdialog_Title), filesCount);
-                string yesCaption = ((Context)activityContext).GetString(Resource.String.yes);
-                string noCaption = ((Context)activityContext).GetString(Resource.String.no);
-                string limitCaption = ((Context)activityContext).GetString(Resource.String.filecontentlimitdialog_LimitCaption);
+                string message = string.Format(activityContext.GetString(Resource.String.filecontentlimitdialog_Title), filesCount);
+                string yesCaption = activityContext.GetString(Resource.String.yes);
+                string noCaption = activityContext.GetString(Resource.String.no);
+                string limitCaption = activityContext.GetString(Resource.String.filecontentlimitdialog_LimitCaption);
 
                 var dialog = new Android.App.AlertDialog.Builder(activityContext)
                     .SetMessage(message)
@@ -277,7 +277,7 @@ namespace com.cynelin.co.app.AndroidServices
                 {
                     Android.Graphics.Color color = new Android.Graphics.Color
                     (
-                        unchecked((int)(((Context)activityContext).Resources.GetColor(Resource.Color.theme_color_saturated)))
+                        unchecked((int)(activityContext.Resources.GetColor(Resource.Color.theme_color_saturated)))
                     );
 
                     var btnPositive = dialog.GetButton((int)DialogButtonType.Positive);
@@ -303,12 +303,12 @@ namespace com.cynelin.co.app.AndroidServices
                 // Declared before the rating handler so the handler can close the dialog; it is
                 // assigned by Create before the dialog is shown and can be rated.
                 Android.App.AlertDialog alertDialog = null;
-                var titleMessage = ((Context)activityContext).GetString(Resource.String.rateapp_TitleMessage);
-                var laterButtonText = ((Context)activityContext).GetString(Resource.String.label_Later);
-                var nerverButtonText = ((Context)activityContext).GetString(Resource.String.rateapp_NeverButtonText);
+                var titleMessage = activityContext.GetString(Resource.String.rateapp_TitleMessage);
+                var laterButtonText = activityContext.GetString(Resource.String.label_Later);
+                var nerverButtonText = activityContext.GetString(Resource.String.rateapp_NeverButtonText);
 
                 builder.SetTitle(titleMessage);
-                var layout = (((Context)activityContext).GetSystemService(Context.LayoutInflaterService)) as LayoutInflater;
+                var layout = (activityContext.GetSystemService(Context.LayoutInflaterService)) as LayoutInflater;
                 var alertView = layout.Inflate(Resource.Layout.layout_ratingbar, null);
                 var ratingBar = alertView.FindViewById<RatingBar>(Resource.Id.ratingBarGoogleStyle);
 
@@ -338,7 +338,7 @@ namespace com.cynelin.co.app.AndroidServices
                 {
                     Android.Graphics.Color color = new Android.Graphics.Color
                     (
-                        unchecked((int)(((Context)activityContext).Resources.GetColor(Resource.Color.theme_color_saturated)))
+                        unchecked((int)(activityContext.Resources.GetColor(Resource.Color.theme_color_saturated)))
                     );
 
                     var btnPositive = alertDialog.GetButton((int)DialogButtonType.Positive);
@@ -354,7 +354,7 @@ namespace com.cynelin.co.app.AndroidServices
         public void ShowSuchEmailAlreadyExists()
         {
             GlobalContext.Container.Resolve<IUIThreadInvoker>().InvokeOnUIThread(()=>{
-                string errorMessage = ((Context)CrossCurrentActivity.Current.Activity).Resources.GetString(Resource.String.error_RegisterEmailAlreadyExists);
+                string errorMessage = CrossCurrentActivity.Current.Activity.Resources.GetString(Resource.String.error_RegisterEmailAlreadyExists);
                 this.ShowToastMessage(errorMessage, longToast: true);
             });
         }
@@ -369,9 +369,9 @@ namespace com.cynelin.co.app.AndroidServices
         public void ShowNotEnoughCreditsToProcessWholeFileMessage(int requiredCredits, int availableCredits, Action onGoProcessForWhichEnough, Action onCancel)
         {
             Activity thisContext = CrossCurrentActivity.Current.Activity;
-            string message = string.Format(((Context)thisContext).GetString(Resource.String.filecontentlimitdialog_Message), requiredCredits, availableCredits);
-            string yesCaption = ((Context)thisContext).GetString(Resource.String.label_ScanAndEarn);
-            string noCaption = ((Context)thisContext).GetString(Resource.String.label_Autorefill);
+            string message = string.Format(thisContext.GetString(Resource.String.filecontentlimitdialog_Message), requiredCredits, availableCredits);
+            string yesCaption = thisContext.GetString(Resource.String.label_ScanAndEarn);
+            string noCaption = thisContext.GetString(Resource.String.label_Autorefill);
 
             this.ShowPromptDialog(message, onGoProcessForWhichEnough, onCancel, yesCaption, noCaption, "", false);
         }
@@ -379,22 +379,22 @@ namespace com.cynelin.co.app.AndroidServices
         public void ShowNeedsUpdateMessage(string minimumRequiredVersion, Action onYes, Action onNo)
         {
             Activity thisContext = CrossCurrentActivity.Current.Activity;
-            string message = ((Context)thisContext).GetString(Resource.String.needUpdate_Message);
-            string yesCaption = ((Context)thisContext).GetString(Resource.String.open_store_link_action_caption);
-            string noCaption = ((Context)thisContext).GetString(Resource.String.label_action_no);
+            string message = thisContext.GetString(Resource.String.needUpdate_Message);
+            string yesCaption = thisContext.GetString(Resource.String.open_store_link_action_caption);
+            string noCaption = thisContext.GetString(Resource.String.label_action_no);
 
             this.ShowPromptDialog(message, onYes, onNo, yesCaption, noCaption, "", false);
         }
 
         public void ShowFileUploadErrorMessage()
         {
-            string message = ((Context)CrossCurrentActivity.Current.Activity).GetString(Resource.String.error_fileupload_size);
+            string message = CrossCurrentActivity.Current.Activity.GetString(Resource.String.error_fileupload_size);
             this.ShowErrorMessage(message);
         }
 
         public void ShowDeleteAccountConfirmation(Action action)
         {
-           string message = ((Context)CrossCurrentActivity.Current.Activity).GetString(Resource.String.deleteaccount_Warning);
+           string message = CrossCurrentActivity.Current.Activity.GetString(Resource.String.deleteaccount_Warning);
 
            // Passing nulls gives the default yes and no captions and an empty no-handler.
            this.ShowPromptDialog(message, action, null, null, null, "", false);
@@ -402,7 +402,7 @@ namespace com.cynelin.co.app.AndroidServices
 
         public void ShowEmailNotConfirmedMessage()
         {
-            var messageShow = ((Context)CrossCurrentActivity.Current.Activity).GetString(Resource.String.emailnotconfirmed_MessageShort);
+            var messageShow = CrossCurrentActivity.Current.Activity.GetString(Resource.String.emailnotconfirmed_MessageShort);
             
             this.ShowWarningMessage(messageShow);
         }

@@ -13,8 +13,7 @@ namespace com.cynelin.co.app.AndroidServices
         public void InvokeOnUIThread(Action action)
         {
             // There is no null check, so a call with no current activity throws here.
-            var context = CrossCurrentActivity.Current.Activity;
-            context.RunOnUiThread(action);
+            CrossCurrentActivity.Current.Activity.RunOnUiThread(action);
         }
     }
 }
