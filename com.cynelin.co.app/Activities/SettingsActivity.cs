@@ -205,8 +205,8 @@ namespace com.cynelin.co.app.Activities
                     await _userService.DeactivateUser();
                     _analyticsService.TrackUserAccountDeleted();
 
-                    Intent LoginActivity = new Intent(this, typeof(LoginActivity));
-                    this.StartActivity(LoginActivity);
+                    Intent loginIntent = new Intent(this, typeof(LoginActivity));
+                    this.StartActivity(loginIntent);
                 }
                 catch (Exception ex)
                 {

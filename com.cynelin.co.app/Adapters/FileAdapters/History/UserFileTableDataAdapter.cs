@@ -127,19 +127,19 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
                     }
                     // The colour is always applied. For NoReport it is black.
                     plagiarismLevelImageView.SetTextColor(_item.PlagiarismColor);
-                    row.FindViewById<ImageView>(Resource.Id.UploadedAndAnalyzedFile_FileIcon).SetImageResource(GetIconIdFromStatus(_item));
+                    row.FindViewById<ImageView>(Resource.Id.UploadedAndAnalyzedFile_FileIcon).SetImageResource(GetIconIdFromFileType(_item));
                 }
                 else if (_item.Status == FileStatus.Error)
                 {
                     row = context.LayoutInflater.Inflate(Resource.Layout.layout_uploaded_error_item, null);
                     row.FindViewById<TextView>(Resource.Id.ErrorFile_Name).Text = _item.Name;
-                    row.FindViewById<ImageView>(Resource.Id.ErrorFile_FileIcon).SetImageResource(GetIconIdFromStatus(_item));
+                    row.FindViewById<ImageView>(Resource.Id.ErrorFile_FileIcon).SetImageResource(GetIconIdFromFileType(_item));
                 }
                 else if (_item.Status == FileStatus.UploadFailed)
                 {
                     row = context.LayoutInflater.Inflate(Resource.Layout.layout_uploaded_retry_request_item, null);
                     row.FindViewById<TextView>(Resource.Id.RetryFile_Name).Text = _item.Name;
-                    row.FindViewById<ImageView>(Resource.Id.RetryFile_FileIcon).SetImageResource(GetIconIdFromStatus(_item));
+                    row.FindViewById<ImageView>(Resource.Id.RetryFile_FileIcon).SetImageResource(GetIconIdFromFileType(_item));
                     // The handler captures this row's file id, which is then raised through
                     // RetryClicked.
                     row.FindViewById<ImageButton>(Resource.Id.RetryFile_RetryButton).Click += (sender, args) =>
@@ -153,7 +153,7 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
                     row.FindViewById<TextView>(Resource.Id.LoadFile_Name).Text = _item.Name;
                     // Throws if the status is missing from StatusToStringMapping.
                     row.FindViewById<TextView>(Resource.Id.LoadFile_Message).Text = row.Context.GetString(StatusToStringMapping.Mappings[_item.Status]);
-                    row.FindViewById<ImageView>(Resource.Id.LoadFile_FileIcon).SetImageResource(GetIconIdFromStatus(_item));
+                    row.FindViewById<ImageView>(Resource.Id.LoadFile_FileIcon).SetImageResource(GetIconIdFromFileType(_item));
                 }
 
                 return row;
@@ -272,7 +272,7 @@ namespace com.cynelin.co.app.Adapters.FileAdapters.History
         /// Matches the icon by an extension suffix against the enum names, ignoring case. Any
         /// other document extension gets the txt icon.
         /// </summary>
-        private int GetIconIdFromStatus(HistoryTableItem item)
+        private int GetIconIdFromFileType(HistoryTableItem item)
         {
             switch (item.Type)
             {
