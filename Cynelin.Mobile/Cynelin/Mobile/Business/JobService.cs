@@ -288,8 +288,7 @@ namespace Cynelin.Mobile.Business
 
         private DeviceType GetDeviceType()
         {
-            DeviceType deviceType = _deviceFeatureProvider.Value.GetCurrentDeviceType();
-            return deviceType;
+            return _deviceFeatureProvider.Value.GetCurrentDeviceType();
         }
     }
 }

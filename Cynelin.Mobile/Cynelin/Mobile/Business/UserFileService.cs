@@ -198,9 +198,9 @@ namespace Cynelin.Mobile.Business
             {
                 await _fileExistenceSemaphoreSlim.WaitAsync();
                 var currentUser = SessionService.CurrentUser;
-                var fileStatuses = await _fileApiClient.Value.GetUserFiles(currentUser.Token);
+                var serverFiles = await _fileApiClient.Value.GetUserFiles(currentUser.Token);
                 IList<UserFile> files = (await _userFileRepository.Value.GetByUserId(currentUser.Id)).ToList();
-                foreach (UserFileDTOLite fileDTO in fileStatuses)
+                foreach (UserFileDTOLite fileDTO in serverFiles)
                 {
                     var file = await _userFileRepository.Value.GetByIdAsync(fileDTO.Id);
                     if (file == null)
@@ -237,7 +237,7 @@ namespace Cynelin.Mobile.Business
                     // Only rows the server no longer lists and that still have status Unknown are
                     // removed here; rows with a known status are left for CheckFileStatuses to
                     // report as deleted.
-                    if (!fileStatuses.Any(f => f.Id == userFile.Id) && userFile.Status == FileStatus.Unknown)
+                    if (!serverFiles.Any(f => f.Id == userFile.Id) && userFile.Status == FileStatus.Unknown)
                     {
                         files.Remove(userFile);
                         await _userFileRepository.Value.DeleteAsync(userFile);
@@ -358,9 +358,7 @@ namespace Cynelin.Mobile.Business
 
         public UserFile GetUserFile(Guid fileId)
         {
-            var file =_userFileRepository.Value.GetById(fileId);
-
-            return file;
+            return _userFileRepository.Value.GetById(fileId);
         }
         
         /// <summary>
@@ -381,8 +379,7 @@ namespace Cynelin.Mobile.Business
         public async Task<string> GetFilePublicLink(Guid userFileId)
         {
             var currentUser = await _userRepository.Value.GetMySelfAsync();
-            var response = await _configurationApiClient.Value.GetPublicFileUrl(currentUser.Token, userFileId);
-            return response;
+            return await _configurationApiClient.Value.GetPublicFileUrl(currentUser.Token, userFileId);
         }
 
         public async Task<string> DownloadResultsPDF(Guid userFileId)
@@ -395,8 +392,7 @@ namespace Cynelin.Mobile.Business
         public async Task<int> RecalculateCreditsForPages(Guid fileId, IList<int> pages, bool ignoreTextInQuotes)
         {
             var currentUser = await _userRepository.Value.GetMySelfAsync();
-            var response = await _fileApiClient.Value.RecalculateCreditsForPages(currentUser.Token, fileId, pages, ignoreTextInQuotes);
-            return response;
+            return await _fileApiClient.Value.RecalculateCreditsForPages(currentUser.Token, fileId, pages, ignoreTextInQuotes);
         }
 
         /// <summary>

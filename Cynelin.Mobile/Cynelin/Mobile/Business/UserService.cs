@@ -362,8 +362,7 @@ namespace Cynelin.Mobile.Business
         public async Task<UserInvitationsInfo> GetUserInvitationsInfo()
         {
             var currentUser = _userRepository.GetMySelf();
-            var result = await _userInfoClient.GetUserInvitationsInfo(currentUser.Token, _deviceFeatureProvider.Value.GetCurrentDeviceType());
-            return result;
+            return await _userInfoClient.GetUserInvitationsInfo(currentUser.Token, _deviceFeatureProvider.Value.GetCurrentDeviceType());
         }
 
         public Task<bool> SendFeedback(string name, string email, string subject, string text, FeedbackType feedbackType, Guid? complainFileId)

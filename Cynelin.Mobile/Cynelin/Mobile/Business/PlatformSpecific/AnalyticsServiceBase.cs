@@ -34,8 +34,8 @@ namespace Cynelin.Mobile.Business.PlatformSpecific
         protected string GetExperimentPropertyName(string experimentName, string propertySuffix) 
         {
             var suffixLength = propertySuffix.Length;
-            var rightPartLenghtLimit = CustomPropertyLengthLimit - suffixLength;
-            return experimentName.ToLower().Substring(0, Math.Min(experimentName.Length, rightPartLenghtLimit)) + propertySuffix;
+            var namePartLengthLimit = CustomPropertyLengthLimit - suffixLength;
+            return experimentName.ToLower().Substring(0, Math.Min(experimentName.Length, namePartLengthLimit)) + propertySuffix;
         }
     }
 }
