@@ -39,9 +39,9 @@ namespace Cynelin.Mobile.Services
 
             // The three checks can raise the score to 4 at most, so it is capped at Strong; for
             // example "Abc123!x" passes all three and would otherwise reach 4.
-            if (score > 3)
+            if (score > (int)PasswordScore.Strong)
             {
-                score = 3;
+                score = (int)PasswordScore.Strong;
             }
 
             return (PasswordScore) score;
