@@ -125,19 +125,18 @@ namespace BelneVik.Mobile.WebClient
             return await GetRequestResultArrayAsync(client, postData, apiCommand);
         }
 
-        protected JArray GetRequestResultArray(HttpClient request, IDictionary<string, string> postData,
+        protected JArray GetRequestResultArray(HttpClient client, IDictionary<string, string> postData,
             string properyName, string apiCommand)
         {
             // This blocks on the async call through Result. A failure surfaces wrapped in an
             // AggregateException.
-            var all = GetRequestResultArrayAsync(request, postData, properyName, apiCommand);
-            return all.Result;
+            return GetRequestResultArrayAsync(client, postData, properyName, apiCommand).Result;
         }
 
-        protected JArray GetRequestResultArray(HttpClient httpclient, IDictionary<string, string> request,
-            string apiClient)
+        protected JArray GetRequestResultArray(HttpClient httpclient, IDictionary<string, string> postData,
+            string apiCommand)
         {
-            return GetRequestResultArray(httpclient, request, null, apiClient);
+            return GetRequestResultArray(httpclient, postData, null, apiCommand);
         }
 
         protected async Task<JToken> PostRequestObjectsAsync(HttpClient client, IDictionary<string, string> postData,
@@ -295,9 +294,8 @@ namespace BelneVik.Mobile.WebClient
         {
             // Keys and values are escaped separately. For example, {"a b":"x&y"} gives
             // "a%20b=x%26y". A null value throws.
-            var tmp = postData
-                .Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value));
-            return string.Join("&", tmp);
+            return string.Join("&", postData
+                .Select(p => Uri.EscapeDataString(p.Key) + "=" + Uri.EscapeDataString(p.Value)));
         }
 
         /// <summary>
@@ -423,10 +421,10 @@ namespace BelneVik.Mobile.WebClient
         protected static MultipartFormDataContent PrepareMultipartFormDataContent(string fileName, Stream imageStream)
         {
             // The whole stream is read into memory, reading until the buffer is full.
-            var memoryStream = new byte[imageStream.Length];
+            var bytes = new byte[imageStream.Length];
             imageStream.Position = 0;
-            imageStream.ReadExactly(memoryStream, 0, memoryStream.Length);
-            return PrepareMultipartFormDataContent(fileName, memoryStream);
+            imageStream.ReadExactly(bytes, 0, bytes.Length);
+            return PrepareMultipartFormDataContent(fileName, bytes);
         }
 
         protected static MultipartFormDataContent PrepareMultipartFormDataContent(string fileName, byte[] bytes)

@@ -29,9 +29,7 @@ namespace Cynelin.Mobile.WebClient
             parameters.Add("language", language);
 
             var response = await GetRequestResultObjectAsync(client, parameters, methodName);
-            var result = response.ToObject<AdShowingConfigurationDTO>();
-
-            return result;
+            return response.ToObject<AdShowingConfigurationDTO>();
         }
 
         /// <summary>
@@ -49,8 +47,7 @@ namespace Cynelin.Mobile.WebClient
             parameters.Add("deviceVersionString", deviceVersion);
 
             var response = await GetRequestResultObjectAsync(client, parameters, methodName);
-            var result = response.ToObject<MinimumVersionInfoResponse>();
-            return result;
+            return response.ToObject<MinimumVersionInfoResponse>();
         }
 
         /// <summary>
@@ -67,8 +64,7 @@ namespace Cynelin.Mobile.WebClient
 
             var response = await GetRequestResultObjectAsync(client, parameters, methodName);
             // The reply body is a JSON string, so ToObject<string> yields the link itself.
-            var result = response.ToObject<string>();
-            return result;
+            return response.ToObject<string>();
         }
 
         /// <summary>
@@ -83,9 +79,7 @@ namespace Cynelin.Mobile.WebClient
             parameters.Add("token", token);
 
             var response = await GetRequestResultObjectAsync(client, parameters, methodName);
-            var result = response.ToObject<string>();
-
-            return result;
+            return response.ToObject<string>();
         }
 
         /// <summary>
@@ -101,8 +95,7 @@ namespace Cynelin.Mobile.WebClient
             parameters.Add("surveyType", surveyType.ToString());
 
             var response = await GetRequestResultObjectAsync(client, parameters, methodName);
-            var result = response.ToObject<int>();
-            return result;
+            return response.ToObject<int>();
         }
     }
 }

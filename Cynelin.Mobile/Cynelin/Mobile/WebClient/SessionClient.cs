@@ -44,9 +44,7 @@ namespace Cynelin.Mobile.WebClient
             };
 
             var response = await PostRequestObjectAsync(client, request, methodName);
-            var result = daoMapper.GetUserAuthInfoFromJObject(response);
-
-            return result;
+            return daoMapper.GetUserAuthInfoFromJObject(response);
         }
 
         /// <summary>
@@ -70,9 +68,7 @@ namespace Cynelin.Mobile.WebClient
             };
 
             var response = await PostRequestObjectAsync(client, request, methodName);
-            var result = daoMapper.GetUserAuthInfoFromJObject(response);
-
-            return result;
+            return daoMapper.GetUserAuthInfoFromJObject(response);
         }
 
         /// <summary>
@@ -97,9 +93,7 @@ namespace Cynelin.Mobile.WebClient
             };
 
             var response = await PostRequestObjectAsync(client, request, methodName);
-            var result = daoMapper.GetUserAuthInfoFromJObject(response);
-
-            return result;
+            return daoMapper.GetUserAuthInfoFromJObject(response);
         }
 
         public async Task<UserRegistrationResponse> RegisterEmptyAccount(System.Guid userId, string uniqueDeviceId, DeviceType deviceType,
@@ -119,8 +113,7 @@ namespace Cynelin.Mobile.WebClient
             };
 
             var response = await PostRequestObjectAsync(client, request, methodName);
-            var result = daoMapper.GetUserRegistrationInfoFromJObject(response);
-            return result;
+            return daoMapper.GetUserRegistrationInfoFromJObject(response);
         }
 
         /// <summary>
@@ -149,8 +142,7 @@ namespace Cynelin.Mobile.WebClient
             };
 
             var response = await PostRequestObjectAsync(client, request, methodName);
-            var result = daoMapper.GetUserRegistrationInfoFromJObject(response);
-            return result;
+            return daoMapper.GetUserRegistrationInfoFromJObject(response);
         }
 
         /// <summary>
@@ -162,8 +154,7 @@ namespace Cynelin.Mobile.WebClient
 
             var client = new HttpClient();
             var response = await PostRequestObjectAsync(client, email, methodName);
-            var result = response.ToObject<PasswordRecoveryResponse>();
-            return result;
+            return response.ToObject<PasswordRecoveryResponse>();
         }
 
         /// <summary>
@@ -229,8 +220,7 @@ namespace Cynelin.Mobile.WebClient
             };
 
             var response = await PostRequestObjectAsync(client, request, methodName);
-            var result = daoMapper.GetUserRegistrationInfoFromJObject(response);
-            return result;
+            return daoMapper.GetUserRegistrationInfoFromJObject(response);
         }
 
         /// <summary>
@@ -251,8 +241,7 @@ namespace Cynelin.Mobile.WebClient
             };
 
             var response = await PostRequestObjectAsync(client, request, methodName);
-            var result = daoMapper.GetUserAuthInfoFromJObject(response);
-            return result;
+            return daoMapper.GetUserAuthInfoFromJObject(response);
         }
     }
 }

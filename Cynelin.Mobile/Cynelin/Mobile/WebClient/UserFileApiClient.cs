@@ -31,15 +31,15 @@ namespace Cynelin.Mobile.WebClient
             // The name is sent as Base64 of its UTF-8 bytes, so characters outside ASCII survive;
             // for example "a.pdf" becomes "YS5wZGY=".
             var convertedFileName = System.Convert.ToBase64String(Encoding.UTF8.GetBytes(fileName));
-            var sendTypes = new CreateUploadFileRequest() { FileName = convertedFileName, MimeType = mimeType, FileType = fileType, Extension = extension };
-            var jToken = await PostRequestObjectAsync(client, sendTypes, startUploadCommand);
+            var uploadRequest = new CreateUploadFileRequest() { FileName = convertedFileName, MimeType = mimeType, FileType = fileType, Extension = extension };
+            var jToken = await PostRequestObjectAsync(client, uploadRequest, startUploadCommand);
 
             var uploadFileCreation = jToken.ToObject<CreateFileUploadResponse>();
 
             // A plain client without the token is used for the PUT, since the upload URL comes
             // from the server reply.
-            var client2 = new HttpClient();
-            var returnResult = await client2.PutAsync(uploadFileCreation.UploadUrl, new ByteArrayContent(fileStream));
+            var uploadingClient = new HttpClient();
+            var returnResult = await uploadingClient.PutAsync(uploadFileCreation.UploadUrl, new ByteArrayContent(fileStream));
             // Stops before the process step if the upload failed, so the server never processes a
             // file with no content.
             CheckResultStatus(returnResult);
