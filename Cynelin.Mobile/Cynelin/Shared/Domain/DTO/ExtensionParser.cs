@@ -59,8 +59,7 @@ namespace Cynelin.Shared.Domain.DTO
         {
             // The MIME type becomes an extension first, then goes through the same rules as a
             // path, so unsupported types still throw.
-            var result = MimeTypeMap.GetExtensionFromMimeType(sourceMimeType, null);
-            return GetFormatFromExtension(result);
+            return GetFormatFromExtension(MimeTypeMap.GetExtensionFromMimeType(sourceMimeType, null));
         }
     }
 }
