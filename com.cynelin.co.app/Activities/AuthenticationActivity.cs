@@ -40,7 +40,6 @@ namespace com.cynelin.co.app.Activities
 
             // Configure sign-in to request the user's ID, email address, and basic
             // profile. ID and basic profile are included in DEFAULT_SIGN_IN.
-
             // RequestIdToken needs the web client id from resources, or Google will not issue an
             // ID token for the backend.
             GoogleSignInOptions gso = new GoogleSignInOptions.Builder(GoogleSignInOptions.DefaultSignIn)

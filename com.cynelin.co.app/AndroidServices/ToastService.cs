@@ -227,7 +227,7 @@ namespace com.cynelin.co.app.AndroidServices
                     // keeps high-alpha values such as 0xFF336699 from failing as an overflow.
                     Android.Graphics.Color color = new Android.Graphics.Color
                     (
-                        unchecked((int)(activityContext.Resources.GetColor(Resource.Color.theme_color_saturated)))
+                        unchecked((int)activityContext.Resources.GetColor(Resource.Color.theme_color_saturated))
                     );
 
                     var btnPositive = dialog.GetButton((int)DialogButtonType.Positive);
@@ -277,7 +277,7 @@ namespace com.cynelin.co.app.AndroidServices
                 {
                     Android.Graphics.Color color = new Android.Graphics.Color
                     (
-                        unchecked((int)(activityContext.Resources.GetColor(Resource.Color.theme_color_saturated)))
+                        unchecked((int)activityContext.Resources.GetColor(Resource.Color.theme_color_saturated))
                     );
 
                     var btnPositive = dialog.GetButton((int)DialogButtonType.Positive);
@@ -308,7 +308,7 @@ namespace com.cynelin.co.app.AndroidServices
                 var nerverButtonText = activityContext.GetString(Resource.String.rateapp_NeverButtonText);
 
                 builder.SetTitle(titleMessage);
-                var layout = (activityContext.GetSystemService(Context.LayoutInflaterService)) as LayoutInflater;
+                var layout = activityContext.GetSystemService(Context.LayoutInflaterService) as LayoutInflater;
                 var alertView = layout.Inflate(Resource.Layout.layout_ratingbar, null);
                 var ratingBar = alertView.FindViewById<RatingBar>(Resource.Id.ratingBarGoogleStyle);
 
@@ -338,7 +338,7 @@ namespace com.cynelin.co.app.AndroidServices
                 {
                     Android.Graphics.Color color = new Android.Graphics.Color
                     (
-                        unchecked((int)(activityContext.Resources.GetColor(Resource.Color.theme_color_saturated)))
+                        unchecked((int)activityContext.Resources.GetColor(Resource.Color.theme_color_saturated))
                     );
 
                     var btnPositive = alertDialog.GetButton((int)DialogButtonType.Positive);
